@@ -16,7 +16,7 @@ public class DareDevilSelectLevelInfo : SelectLevelInfo {
 
             foreach (Blackboard.DareDevilLevelsDefinition.SpecialLevels specialLevel in Blackboard.Instance.levelsDefinition[_world - 1].specialLevels) {
 
-                if (specialLevel.levelNumber == _myLevelNumeber && specialLevel.type == Blackboard.DareDevilLevelsDefinition.SpecialLevels.SpecialLevelType.BailOutLevel) {
+                if (specialLevel.levelNumber == _myLevelNumeber && specialLevel.type == Blackboard.DareDevilLevelsDefinition.SpecialLevel.BAIL_OUT) {
 
                     if (bailOutIcon != null) {
 

@@ -96,7 +96,7 @@ public class DaredevilBike : TwoWheelVehicle {
 		}
 		
 		
-		if (GameMode.GetInstance().modeType == GameMode.Mode.JUMP && GameMode.GetInstance().GetState() == GameMode.GameState.LANDING) {			
+		if (GameMode.GetInstance().modeType == GameMode.ModeType.JUMP && GameMode.GetInstance().GetState() == GameMode.GameState.LANDING) {			
 			RaycastHit hitInfo;
 			JumpMode jumpMode = GameMode.GetInstance() as JumpMode;
 
@@ -132,6 +132,7 @@ public class DaredevilBike : TwoWheelVehicle {
 				}
 			} else {
 				timeDoingWheelieOrStoppie = 0.0f;	
+				if (!Wheel_Front.isGrounded && !Wheel_Rear.isGrounded) GameMode.GetInstance().SetState(GameMode.GameState.CAN_DIE); // Take-off
 			}
 		}
 	}

@@ -4,7 +4,7 @@ public class QualityAutoConfig : MonoBehaviour
 {
     void Start()
     {
-        MobileBloom cameraBloom = this.GetComponent<MobileBloom>();
+        MobileBloomBravo cameraBloom = this.GetComponent<MobileBloomBravo>();
         Color3Grading cameraGrading = this.GetComponent<Color3Grading>();
 
         Blackboard.Quality qualityLevel = Blackboard.Instance.currentQualitySetting;

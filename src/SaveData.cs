@@ -175,7 +175,7 @@ public class SaveData
 	{
 		bool unlocked = false;
 
-		int firstLevelInWorld = 0;
+		int firstLevelInWorld = 1;
 		if (_worldIndex != 1) {
 			for (int i = 0; i < _worldIndex - 1; i++) {
 				firstLevelInWorld += Blackboard.Instance.levelsDefinition [i].numberOfLevelsInThisWorld;

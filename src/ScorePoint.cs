@@ -5,7 +5,8 @@ public class ScorePoint
         TIME,
         DISTANCE,
         UNIT,
-        NONE
+        NONE,
+        METER
     };
 
     public enum PointTypes
@@ -23,7 +24,8 @@ public class ScorePoint
         STOPPIE,
         ACROBATICS,
         BAILOUT_DARTBOARD,
-        BAILOUT_JUMP
+        BAILOUT_JUMP,
+        LANDING_DISTANCE
     };
 
     public float __value; //WheelieValue will be counted on seconds, for example

@@ -102,7 +102,7 @@ public class SelectLevel : MonoBehaviour
 				pageCheck++;
 			}
 			
-			if (pageCheck >= 1)
+			if (i >= numberOfElementsPerRow * numberOfColumns)
 			{
 				levelInfo.GetComponent<MeshButton>().Enable = false;
 			}
@@ -258,7 +258,7 @@ public class SelectLevel : MonoBehaviour
 	
 	void LevelClicked (InputManager.TouchCollision _collisionInfo)
 	{
-		DareDevilAds.CacheIntersitial();
+		DareDevilAds.CacheIntersitial(false);
 		SceneLoader.LoadScene(_collisionInfo.touchInfo.uicontrol.name, false);
 	}
 }
