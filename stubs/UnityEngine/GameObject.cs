@@ -86,10 +86,11 @@ namespace UnityEngine
 		// activeInHierarchy changed: Awake/OnEnable or OnDisable down the hierarchy.
 		internal void Activate(bool on)
 		{
+			// An Awake that deactivates its own object (or a parent) stops the wake-up there, as in Unity.
 			foreach (var c in comps.ToArray())
-				if (c is Behaviour b) { if (on) b.Wake(); else b.Sleep(true); }
+				if (c is Behaviour b) { if (on && !activeInHierarchy) return; if (on) b.Wake(); else b.Sleep(true); }
 			foreach (var child in transform.children.ToArray())
-				if (child.gameObject.activeSelf) child.gameObject.Activate(on);
+				if (child.gameObject.activeSelf && (!on || activeInHierarchy)) child.gameObject.Activate(on);
 		}
 
 		// A copy joins the scene and wakes up at once, even inside a scene builder.

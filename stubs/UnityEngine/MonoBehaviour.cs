@@ -20,7 +20,7 @@ namespace UnityEngine
 
 		internal void Wake()
 		{
-			if (EngineHost.building > 0) return;
+			if (EngineHost.building > 0 || !go.activeInHierarchy) return;
 			if (!awoken) { awoken = true; EngineHost.Call(this, "Awake"); }
 			if (enabledField && !isOn && !destroyed && go.activeInHierarchy) { isOn = true; EngineHost.Call(this, "OnEnable"); }
 		}
