@@ -27,6 +27,7 @@ namespace UnityEngine
 		// delay in samples at 44.1 kHz.
 		public void Play(ulong delay = 0)
 		{
+			if (!enabled || !gameObject.activeInHierarchy) return;   // as Unity, a disabled source plays nothing
 			on = true;
 			start = Time.time + delay / 44100f;
 			if (clip != null) played.Add(clip);
