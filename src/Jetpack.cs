@@ -69,6 +69,7 @@ public class Jetpack : MonoBehaviour {
 			jetpackModel.SetActive(false);
 
 			RemoveJetpackButton();
+			RemoveJetpack();
 
 			if(GameMode.GetInstance().GetState() == GameMode.GameState.CAN_DIE && GameMode.GetInstance().modeType != GameMode.ModeType.BAIL_OUT) {
 				GameMode.GetInstance().hud.EnableAcrobatics(true);
@@ -140,7 +141,6 @@ public class Jetpack : MonoBehaviour {
 		GameMode.GetInstance().hud.removeJetpackButton.onTouchUp -= RemoveJetpackButton;
 		GameMode.GetInstance().hud.removeJetpackButton.gameObject.SetActive(false);
 		duration = 0;
-		RemoveJetpack();
 
 	}
 

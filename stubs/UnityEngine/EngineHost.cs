@@ -61,7 +61,7 @@ namespace UnityEngine
 			for (int n = (int)Math.Ceiling(seconds / deltaTime - 1e-4); n > 0; n--) Step(deltaTime);
 		}
 
-		// Destroys every object and brings Time, Input and Application back to their start (registered scenes stay).
+		// Destroys every object and brings Time, Input, Application, the screen and the played clips back to their start (registered scenes stay).
 		public static void Reset()
 		{
 			foreach (var g in objects.ToArray()) if (g.transform.parent == null) Kill(g);
@@ -74,6 +74,9 @@ namespace UnityEngine
 			Time.fixedDeltaTime = 0.02f;
 			Input.Reset();
 			Application.Reset();
+			Screen.width = 1024;
+			Screen.height = 768;
+			AudioSource.played.Clear();
 		}
 
 		static void RunStarts()
