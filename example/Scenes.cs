@@ -423,20 +423,20 @@ public static class Scenes
 		return pause;
 	}
 
-	// The results panel: GameOver sits on its background, so revealing the background brings the panel on.
+	// The results panel: its parts wait hidden until Open reveals them; the failure hides the background. GameOver sits
+	// on the buttons row, the part that both endings reveal, so its OnEnable wires the buttons after a failure too.
 	public static GameOver BuildGameOver(Transform hud)
 	{
-		GameObject go = Make("GameOver", hud, new Vector3(0, 0, 3));
-		GameOver g = go.AddComponent<GameOver>();
-		Transform t = go.transform;
-		g.background = go.AddComponent<exSpriteBorder>();
-		g.upperFlag = Make("UpperFlag", t);
-		g.lowerFlag = Make("LowerFlag", t);
-		g.gameOverCircle = Make("GameOverCircle", t);
-		g.failed = Make("Failed", t);
-		g.area1 = Make("Area1", t);
+		Transform t = Make("GameOver", hud, new Vector3(0, 0, 3)).transform;
+		GameOver g = Make("Buttons", t).AddComponent<GameOver>();
+		g.background = Make("Background", t, Vector3.zero, false).AddComponent<exSpriteBorder>();
+		g.upperFlag = Make("UpperFlag", t, Vector3.zero, false);
+		g.lowerFlag = Make("LowerFlag", t, Vector3.zero, false);
+		g.gameOverCircle = Make("GameOverCircle", t, Vector3.zero, false);
+		g.failed = Make("Failed", t, Vector3.zero, false);
+		g.area1 = Make("Area1", t, Vector3.zero, false);
 		g.area1.AddComponent<exClipping>();
-		g.area2 = Make("Area2", t);
+		g.area2 = Make("Area2", t, Vector3.zero, false);
 		ScoreAction action = Make("ScoreAction", g.area1.transform).AddComponent<ScoreAction>();
 		action.actionName = Text("ActionName", action.transform);
 		action.scoreAmount = Text("ScoreAmount", action.transform);
@@ -446,24 +446,24 @@ public static class Scenes
 		g.totalScoreObj = Make("TotalScore", g.area2.transform);
 		g.totalScore = Text("Value", g.totalScoreObj.transform);
 		g.highScoreObj = Make("HighScoreRow", g.area2.transform);
-		g.highScore = Make("HighScore", g.highScoreObj.transform);
+		g.highScore = Make("HighScore", g.area2.transform);
 		g.globalScoreObj = Make("GlobalScore", g.area2.transform);
 		g.globalScore = Text("Value", g.globalScoreObj.transform);
-		g.helmets = Make("Helmets", t);
+		g.helmets = Make("Helmets", t, Vector3.zero, false);
 		Make("OnHelmets", g.helmets.transform);
 		g.star1 = Make("Star1", g.helmets.transform);
 		g.star2 = Make("Star2", g.helmets.transform);
 		g.star3 = Make("Star3", g.helmets.transform);
-		g.levelUnlocked = Make("LevelUnlocked", t);
-		g.worldNameLevelName = Make("WorldNameLevelName", t);
+		g.levelUnlocked = Make("LevelUnlocked", t, Vector3.zero, false);
+		g.worldNameLevelName = Make("WorldNameLevelName", t, Vector3.zero, false);
 		g.worldName = Text("WorldName", g.worldNameLevelName.transform);
 		g.levelName = Text("LevelName", g.worldNameLevelName.transform);
-		g.buttons = Make("Buttons", t);
+		g.buttons = g.gameObject;
 		g.selectLevel = Button("SelectLevel", g.buttons.transform, -150, -250);
 		g.retryButton = Button("Retry", g.buttons.transform, 0, -250);
 		g.nextButton = Button("Next", g.buttons.transform, 150, -250);
 		Text("SkipsLeft", g.nextButton.transform);
-		g.facebookParent = Make("Facebook", t);
+		g.facebookParent = Make("Facebook", t, Vector3.zero, false);
 		g.facebookLogin = Make("FacebookLogin", g.facebookParent.transform);
 		g.facebookLeaderboard = Make("FacebookLeaderboard", g.facebookParent.transform);
 		g.facebookPostScores = Make("FacebookPostScores", g.facebookParent.transform);

@@ -147,7 +147,7 @@ namespace UnityEngine
 		public static string LayerToName(int i) { return i >= 0 && i < names.Length ? names[i] ?? "" : ""; }
 	}
 
-	// Rays hit the enabled BoxColliders of active objects (triggers too) as world boxes, nearest first; a ray starting inside a box misses it.
+	// Rays hit the enabled BoxColliders of active objects (triggers too) as world boxes turned with their objects, nearest first; a ray starting inside a box misses it.
 	public static class Physics
 	{
 		public static Vector3 gravity = new Vector3(0, -9.81f, 0);
@@ -166,12 +166,12 @@ namespace UnityEngine
 		{
 			List<RaycastHit> hits = new List<RaycastHit>();
 			Vector3 dv = ray.direction.normalized;
-			float[] o = { ray.origin.x, ray.origin.y, ray.origin.z }, d = { dv.x, dv.y, dv.z };
 			foreach (BoxCollider c in Object.FindObjectsOfType(typeof(BoxCollider)))
 			{
 				if (!c.enabled || ((1 << c.gameObject.layer) & mask) == 0 || skip != null && skip(c)) continue;
-				Bounds b = c.bounds;
-				float[] lo = { b.min.x, b.min.y, b.min.z }, hi = { b.max.x, b.max.y, b.max.z };
+				// The ray in the box's own space, so a turned box is hit where it stands; t stays the world distance.
+				Vector3 lo3 = c.transform.InverseTransformPoint(ray.origin), ld = c.transform.InverseTransformPoint(ray.origin + dv) - lo3, min = c.center - c.size * 0.5f, max = c.center + c.size * 0.5f;
+				float[] o = { lo3.x, lo3.y, lo3.z }, d = { ld.x, ld.y, ld.z }, lo = { min.x, min.y, min.z }, hi = { max.x, max.y, max.z };
 				float near = float.NegativeInfinity, far = float.PositiveInfinity;
 				int axis = 0;
 				for (int i = 0; i < 3; i++)
@@ -185,7 +185,7 @@ namespace UnityEngine
 				if (near > far || near < 0 || near > distance) continue;
 				float[] n = new float[3];
 				n[axis] = d[axis] > 0 ? -1 : 1;
-				hits.Add(new RaycastHit { point = ray.origin + dv * near, normal = new Vector3(n[0], n[1], n[2]), distance = near, collider = c });
+				hits.Add(new RaycastHit { point = ray.origin + dv * near, normal = c.transform.TransformDirection(new Vector3(n[0], n[1], n[2])), distance = near, collider = c });
 			}
 			hits.Sort((p, q) => p.distance.CompareTo(q.distance));
 			return hits;
