@@ -14,9 +14,10 @@ public class SoundManager : AudioManager<SoundManager>
 
 	private AudioSourcePool audioSourcePool;
 
+	// Full volume: sound off is this object switched off, and the levels set the saved volume (GameMode)
 	private void Awake()
 	{
-		SetVolume(Blackboard.Instance.saveData.soundVolume);
+		SetVolume(1.0f);
 		audioSourcePool = new AudioSourcePool(MAX_2D_SOURCES, gameObject, true);
 	}
 
