@@ -132,7 +132,7 @@ public class FacebookScores : MonoBehaviour
 						profile.name = name;
 						profile.id = id;
 						profile.score = num;
-						profile.position = profileList.Count;
+						profile.position = arrayList.IndexOf(item2);
 						if (profileList.Count < maxRows)
 						{
 							profileList.Add(profile);
@@ -187,7 +187,7 @@ public class FacebookScores : MonoBehaviour
 		{
 			userScoreRow.SetPicture(_pictureTexture);
 		}
-		if (readyPictures == friendsLeaderboard.Count)
+		if (readyPictures == friendsLeaderboard.Count + 1)
 		{
 			BravoFacebookManager.Instance.PictureReadyEvent -= PictureReadyHandler;
 		}

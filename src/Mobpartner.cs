@@ -21,7 +21,7 @@ public class Mobpartner : MonoBehaviour
 	
 	void Start ()
 	{
-	
+		StartCoroutine(DoRequest());
 	}
 	
 	public IEnumerator DoRequest()

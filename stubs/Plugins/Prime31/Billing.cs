@@ -20,11 +20,12 @@ public static class IABAndroid
 		IABAndroidManager.Failed(productId);
 	}
 
-	/// <summary>Nothing was bought, so nothing is restored.</summary>
+	/// <summary>Nothing was bought, so nothing is restored: the answer comes on the next frame, after Shop shows its loading.</summary>
 	public static void restoreTransactions()
 	{
 		log.Add("restoreTransactions");
-		IABAndroidManager.Restored();
+		IABAndroidManager manager = (IABAndroidManager)UnityEngine.Object.FindObjectOfType(typeof(IABAndroidManager));
+		(manager != null ? manager : new GameObject("IABAndroidManager").AddComponent<IABAndroidManager>()).restorePending = true;
 	}
 }
 
@@ -36,10 +37,17 @@ public class IABAndroidManager : MonoBehaviour
 	public static event Action transactionsRestoredEvent;
 	public static event Action<string> transactionRestoreFailedEvent;
 
-	// The stand-in platform's own answers, at once: billing is supported, a purchase fails, a restore finds nothing.
+	// The stand-in platform's own answers: at once, billing is supported and a purchase fails; a restore finds nothing on the next frame.
 	internal static void Supported() { billingSupportedEvent?.Invoke(true); }
 	internal static void Failed(string productId) { purchaseFailedEvent?.Invoke(productId, string.Empty); }
-	internal static void Restored() { transactionsRestoredEvent?.Invoke(); }
+	internal bool restorePending;
+
+	void Update()
+	{
+		if (!restorePending) return;
+		restorePending = false;
+		transactionsRestoredEvent?.Invoke();
+	}
 
 	/// <summary>The platform's report of a paid purchase (only a test calls it).</summary>
 	public void purchaseSucceeded(string productId) { purchaseSucceededEvent?.Invoke(productId, string.Empty); }
