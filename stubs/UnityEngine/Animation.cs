@@ -24,7 +24,6 @@ namespace UnityEngine
 		public float length { get { return clip.length; } }
 		public float time { get { return enabled ? t0 + (Time.time - at) * sp : t0; } set { t0 = value; at = Time.time; } }
 		public float speed { get { return sp; } set { t0 = time; at = Time.time; sp = value; } }
-		public float normalizedTime { get { return time / length; } set { time = value * length; } }
 		bool Loops { get { return wrapMode == WrapMode.Loop || wrapMode == WrapMode.PingPong || wrapMode == WrapMode.ClampForever; } }
 		internal bool playing { get { return enabled && (Loops || (sp < 0 ? time > 0 : time < length)); } }
 		internal float left { get { return playing && !Loops && sp > 0 ? (length - time) / sp : 0; } }
@@ -74,7 +73,6 @@ namespace UnityEngine
 			s.enabled = true;
 			return true;
 		}
-		public void CrossFade(string n) { Play(n); }
 		// CompleteOthers: starts (time below 0 until then) when the states playing now end.
 		public AnimationState PlayQueued(string n, QueueMode q = QueueMode.CompleteOthers)
 		{

@@ -28,7 +28,6 @@ namespace UnityEngine
 		public Camera camera => GetComponent<Camera>();
 		public ParticleSystem particleSystem => GetComponent<ParticleSystem>();
 		public Light light => GetComponent<Light>();
-		public GUIText guiText => GetComponent<GUIText>();
 	}
 
 	public enum SendMessageOptions { RequireReceiver, DontRequireReceiver }

@@ -174,7 +174,6 @@ namespace UnityEngine
 		}
 
 		internal static void AddInvoke(MonoBehaviour owner, string name, float time) => invokes.Add((owner, name, Time.t + time, Time.frameCount));
-		internal static void CancelInvokes(MonoBehaviour owner, string name) => invokes.RemoveAll(i => ReferenceEquals(i.owner, owner) && (name == null || i.name == name));
 
 		internal static void ScheduleDestroy(Object obj, float t) => doomed.Add((obj, Time.t + t));
 

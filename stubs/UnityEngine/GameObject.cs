@@ -136,6 +136,5 @@ namespace UnityEngine
 		public Camera camera => GetComponent<Camera>();
 		public ParticleSystem particleSystem => GetComponent<ParticleSystem>();
 		public Light light => GetComponent<Light>();
-		public GUIText guiText => GetComponent<GUIText>();
 	}
 }

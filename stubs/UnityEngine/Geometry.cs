@@ -38,7 +38,6 @@ namespace UnityEngine
 		public Plane(Vector3 inNormal, Vector3 inPoint) { normal = inNormal.normalized; distance = -Vector3.Dot(normal, inPoint); }
 
 		public float GetDistanceToPoint(Vector3 p) => Vector3.Dot(normal, p) + distance;
-		public bool GetSide(Vector3 p) => GetDistanceToPoint(p) > 0f;
 
 		public bool Raycast(Ray ray, out float enter)
 		{
@@ -63,32 +62,6 @@ namespace UnityEngine
 		{
 			Vector3 a = min, b = max;
 			return p.x >= a.x && p.y >= a.y && p.z >= a.z && p.x <= b.x && p.y <= b.y && p.z <= b.z;
-		}
-		public void Encapsulate(Vector3 p) => SetMinMax(Vector3.Min(min, p), Vector3.Max(max, p));
-		public void Encapsulate(Bounds b) { Encapsulate(b.min); Encapsulate(b.max); }
-		public bool Intersects(Bounds b)
-		{
-			Vector3 a0 = min, a1 = max, b0 = b.min, b1 = b.max;
-			return a0.x <= b1.x && a1.x >= b0.x && a0.y <= b1.y && a1.y >= b0.y && a0.z <= b1.z && a1.z >= b0.z;
-		}
-
-		public bool IntersectRay(Ray ray) => IntersectRay(ray, out _);
-		// Slab test; distance is the entry point along the ray, negative when the ray starts inside.
-		public bool IntersectRay(Ray ray, out float distance)
-		{
-			float t0 = float.NegativeInfinity, t1 = float.PositiveInfinity;
-			Vector3 a = min, b = max;
-			for (int i = 0; i < 3; i++)
-			{
-				float o = ray.origin[i], d = ray.direction[i];
-				if (Math.Abs(d) < 1e-12f) { if (o < a[i] || o > b[i]) { distance = 0f; return false; } continue; }
-				float n = (a[i] - o) / d, f = (b[i] - o) / d;
-				if (n > f) (n, f) = (f, n);
-				t0 = Math.Max(t0, n); t1 = Math.Min(t1, f);
-			}
-			bool hit = t0 <= t1 && t1 >= 0f;
-			distance = hit ? t0 : 0f;
-			return hit;
 		}
 
 		public override string ToString() => $"Center: {center}, Extents: {extents}";

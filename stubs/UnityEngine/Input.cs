@@ -12,7 +12,6 @@ namespace UnityEngine
 		public static Vector3 acceleration { get; private set; }
 		public static Touch[] touches { get; private set; } = new Touch[0];
 		public static int touchCount => touches.Length;
-		public static Touch GetTouch(int index) => touches[index];
 
 		public static bool GetKey(KeyCode key) => held.Contains(key);
 		public static bool GetKeyDown(KeyCode key) => down.Contains(key);

@@ -16,7 +16,6 @@ namespace UnityEngine
 		public static Matrix4x4 zero => default;
 		public static Matrix4x4 identity => new Matrix4x4 { m00 = 1, m11 = 1, m22 = 1, m33 = 1 };
 
-		public Vector4 GetColumn(int c) => new Vector4(this[0, c], this[1, c], this[2, c], this[3, c]);
 		public void SetColumn(int c, Vector4 v) { for (int r = 0; r < 4; r++) this[r, c] = v[r]; }
 
 		public static Matrix4x4 TRS(Vector3 pos, Quaternion q, Vector3 s)
@@ -27,23 +26,6 @@ namespace UnityEngine
 			m.SetColumn(2, q * new Vector3(0, 0, s.z));
 			m.SetColumn(3, new Vector4(pos.x, pos.y, pos.z, 1));
 			return m;
-		}
-
-		public static Matrix4x4 Perspective(float fov, float aspect, float zNear, float zFar)
-		{
-			float f = 1f / (float)Math.Tan(fov * Mathf.Deg2Rad * 0.5f);
-			return new Matrix4x4 { m00 = f / aspect, m11 = f, m22 = (zFar + zNear) / (zNear - zFar), m23 = 2f * zFar * zNear / (zNear - zFar), m32 = -1f };
-		}
-
-		public static Matrix4x4 Ortho(float left, float right, float bottom, float top, float zNear, float zFar) => new Matrix4x4
-		{
-			m00 = 2f / (right - left), m11 = 2f / (top - bottom), m22 = -2f / (zFar - zNear),
-			m03 = -(right + left) / (right - left), m13 = -(top + bottom) / (top - bottom), m23 = -(zFar + zNear) / (zFar - zNear), m33 = 1f
-		};
-
-		public Matrix4x4 transpose
-		{
-			get { var t = new Matrix4x4(); for (int i = 0; i < 16; i++) t[i / 4, i % 4] = this[i % 4, i / 4]; return t; }
 		}
 
 		// Gauss-Jordan elimination with partial pivoting; a singular matrix gives zero, as in the engine.
@@ -70,15 +52,8 @@ namespace UnityEngine
 			}
 		}
 
-		public Vector3 MultiplyPoint(Vector3 v)
-		{
-			Vector4 p = this * new Vector4(v.x, v.y, v.z, 1f);
-			return new Vector3(p.x, p.y, p.z) / p.w;
-		}
 		public Vector3 MultiplyPoint3x4(Vector3 v) => new Vector3(
 			m00 * v.x + m01 * v.y + m02 * v.z + m03, m10 * v.x + m11 * v.y + m12 * v.z + m13, m20 * v.x + m21 * v.y + m22 * v.z + m23);
-		public Vector3 MultiplyVector(Vector3 v) => new Vector3(
-			m00 * v.x + m01 * v.y + m02 * v.z, m10 * v.x + m11 * v.y + m12 * v.z, m20 * v.x + m21 * v.y + m22 * v.z);
 
 		public static Matrix4x4 operator *(Matrix4x4 a, Matrix4x4 b)
 		{

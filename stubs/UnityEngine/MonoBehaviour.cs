@@ -40,8 +40,6 @@ namespace UnityEngine
 		public void StopAllCoroutines() => EngineHost.StopRoutines(this, null);
 
 		public void Invoke(string methodName, float time) => EngineHost.AddInvoke(this, methodName, time);
-		public void CancelInvoke() => EngineHost.CancelInvokes(this, null);
-		public void CancelInvoke(string methodName) => EngineHost.CancelInvokes(this, methodName);
 
 		public static void print(object message) => Debug.Log(message);
 	}

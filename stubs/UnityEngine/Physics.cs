@@ -37,7 +37,6 @@ namespace UnityEngine
 			return new Vector3((c & 2) != 0 ? 0 : f.x, (c & 4) != 0 ? 0 : f.y, (c & 8) != 0 ? 0 : f.z);
 		}
 		public void AddForce(Vector3 f, ForceMode m = ForceMode.Force) { velocity += Change(f, m, 0); }
-		public void AddRelativeForce(Vector3 f, ForceMode m = ForceMode.Force) { AddForce(transform.TransformDirection(f), m); }
 		public void AddTorque(Vector3 t, ForceMode m = ForceMode.Force) { angularVelocity += Change(t, m, 3); }
 		public void AddRelativeTorque(Vector3 t, ForceMode m = ForceMode.Force) { AddTorque(transform.TransformDirection(t), m); }
 		public void AddForceAtPosition(Vector3 f, Vector3 p, ForceMode m = ForceMode.Force)
@@ -144,7 +143,6 @@ namespace UnityEngine
 		// Unity's built-in layers, then the game's own from 8 up.
 		static readonly string[] names = { "Default", "TransparentFX", "Ignore Raycast", null, "Water", null, null, null, "Wheels" };
 		public static int NameToLayer(string n) { return n == null ? -1 : Array.IndexOf(names, n); }
-		public static string LayerToName(int i) { return i >= 0 && i < names.Length ? names[i] ?? "" : ""; }
 	}
 
 	// Rays hit the enabled BoxColliders of active objects (triggers too) as world boxes turned with their objects, nearest first; a ray starting inside a box misses it.

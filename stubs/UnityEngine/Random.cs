@@ -1,12 +1,10 @@
-// Stand-in for the Unity engine (UnityEngine): Random, one seedable generator.
+// Stand-in for the Unity engine (UnityEngine): Random, one generator.
 namespace UnityEngine
 {
 	public static class Random
 	{
-		static int _seed = System.Environment.TickCount;
-		static System.Random rng = new System.Random(_seed);
+		static System.Random rng = new System.Random();
 
-		public static int seed { get => _seed; set { _seed = value; rng = new System.Random(value); } }
 		public static float value => (float)rng.NextDouble();
 
 		/// <summary>min inclusive, max exclusive (min when max &lt;= min).</summary>
@@ -16,10 +14,6 @@ namespace UnityEngine
 		public static Vector3 insideUnitSphere
 		{
 			get { Vector3 v; do v = new Vector3(Range(-1f, 1f), Range(-1f, 1f), Range(-1f, 1f)); while (v.sqrMagnitude > 1f); return v; }
-		}
-		public static Vector2 insideUnitCircle
-		{
-			get { Vector2 v; do v = new Vector2(Range(-1f, 1f), Range(-1f, 1f)); while (v.sqrMagnitude > 1f); return v; }
 		}
 		public static Vector3 onUnitSphere
 		{

@@ -6,7 +6,6 @@ namespace UnityEngine
 	public class Shader : Object
 	{
 		public static int globalMaximumLOD = int.MaxValue;
-		public int maximumLOD = int.MaxValue;
 		public static Shader Find(string n) { return new Shader { name = n }; }
 	}
 
