@@ -94,6 +94,16 @@ public static class Scenes
 		return go.AddComponent<SpriteButton>();
 	}
 
+	// A HUD button: its sprite shows "Normal" of a placeholder atlas, and "Pressed" while it is held.
+	public static SpriteButton HudButton(string name, Transform hud, float x, float y, bool active = true)
+	{
+		SpriteButton button = Button(name, hud, x, y, active);
+		exAtlas atlas = new exAtlas { elements = new[] { new exAtlas.Element { name = "Normal" }, new exAtlas.Element { name = "Pressed" } } };
+		button.GetComponent<exSprite>().SetSprite(atlas, 0, false);
+		button.buttonClick = new SpriteInfo { name = "Pressed", atlas = atlas };
+		return button;
+	}
+
 	// A toggle with one state per name, each an element of a placeholder atlas.
 	public static ToggleSpriteButton Toggle(string name, Transform parent, float x, float y, params string[] states)
 	{
@@ -117,10 +127,12 @@ public static class Scenes
 
 	// ---- Splash ----
 
-	// The first scene: SplashMainMenu goes to Level1 on a first run, else adds the main menu.
+	// The first scene: SplashMainMenu goes to Level1 on a first run, else adds the main menu. The ads object, which the ad
+	// library reports to, lives on across scenes from here.
 	public static SplashMainMenu BuildSplash()
 	{
 		AddInputManager();
+		Make("Ads").AddComponent<DareDevilAds>();
 		GameObject root = Make("Splash");
 		SplashMainMenu splash = root.AddComponent<SplashMainMenu>();
 		splash.splash1 = Make("Splash1", root.transform).AddComponent<exSprite>();
@@ -208,6 +220,7 @@ public static class Scenes
 		level.gameMode = Make("GameMode").AddComponent<JumpMode>();
 		level.gameMode.gameObject.AddComponent<AudioSource>();
 		level.gameMode.hud = BuildHud(prefabs);
+		level.gameMode.hud.entryLevel = BuildEntryLevel();
 		level.gameMode.levelInfo = level.levelInfo;
 		level.gameMode.perfectLandingPoints = 2000;
 		level.gameMode.flipScore = 500;
@@ -354,17 +367,17 @@ public static class Scenes
 		HUDIndicator indicator = go.AddComponent<HUDIndicator>();
 		Transform t = go.transform;
 
-		hud.accelerateButton = Button("Accelerate", t, 420, -300, false);
-		hud.brakeButton = Button("Brake", t, -420, -300, false);
-		hud.leanBackwardButton = Button("LeanBackward", t, -280, -300, false);
-		hud.leanFowardButton = Button("LeanForward", t, 280, -300, false);
-		hud.acrobatic1 = Button("Acrobatic1", t, 420, -150, false);
-		hud.acrobatic2 = Button("Acrobatic2", t, 420, -30, false);
-		hud.acrobatic3 = Button("Acrobatic3", t, 420, 90, false);
-		hud.bailOutButton = Button("BailOut", t, -420, -150, false);
-		hud.removeJetpackButton = Button("RemoveJetpack", t, -420, -30, false);
-		hud.retryButton = Button("Retry", t, 440, 320);
-		hud.pauseButton = Button("Pause", t, 320, 320);
+		hud.accelerateButton = HudButton("Accelerate", t, 420, -300, false);
+		hud.brakeButton = HudButton("Brake", t, -420, -300, false);
+		hud.leanBackwardButton = HudButton("LeanBackward", t, -280, -300, false);
+		hud.leanFowardButton = HudButton("LeanForward", t, 280, -300, false);
+		hud.acrobatic1 = HudButton("Acrobatic1", t, 420, -150, false);
+		hud.acrobatic2 = HudButton("Acrobatic2", t, 420, -30, false);
+		hud.acrobatic3 = HudButton("Acrobatic3", t, 420, 90, false);
+		hud.bailOutButton = HudButton("BailOut", t, -420, -150, false);
+		hud.removeJetpackButton = HudButton("RemoveJetpack", t, -420, -30, false);
+		hud.retryButton = HudButton("Retry", t, 440, 320);
+		hud.pauseButton = HudButton("Pause", t, 320, 320);
 
 		hud.speedOmeter = Make("Speedometer", t, new Vector3(0, -320, 10), false).AddComponent<Speedometer>();
 		hud.speedOmeter.needleAxis = Make("Needle", hud.speedOmeter.transform).transform;
@@ -386,7 +399,6 @@ public static class Scenes
 			hud.visualPoints[i] = point;
 		}
 
-		hud.entryLevel = BuildEntryLevel(t);
 		hud.nextLevelPopUp = Make("SkipLevelPopUp", t, new Vector3(0, 0, 5)).AddComponent<SkipLevelPopUp>();
 		hud.nextLevelPopUp.yes = Button("Yes", hud.nextLevelPopUp.transform, -100, 0);
 		hud.nextLevelPopUp.no = Button("No", hud.nextLevelPopUp.transform, 100, 0);
@@ -395,9 +407,10 @@ public static class Scenes
 		return hud;
 	}
 
-	public static EntryLevel BuildEntryLevel(Transform hud)
+	// The entry panel, shown while the intro plays: in the HUD camera's view, but outside the HUD that GameMode hides then.
+	public static EntryLevel BuildEntryLevel()
 	{
-		EntryLevel entry = Make("EntryLevel", hud, new Vector3(0, 200, 10), false).AddComponent<EntryLevel>();
+		EntryLevel entry = Make("EntryLevel", null, new Vector3(0, 5200, 10), false).AddComponent<EntryLevel>();
 		Transform t = entry.transform;
 		entry.worldName = Text("WorldName", t);
 		entry.levelName = Text("LevelName", t);
@@ -446,7 +459,7 @@ public static class Scenes
 		g.totalScoreObj = Make("TotalScore", g.area2.transform);
 		g.totalScore = Text("Value", g.totalScoreObj.transform);
 		g.highScoreObj = Make("HighScoreRow", g.area2.transform);
-		g.highScore = Make("HighScore", g.area2.transform);
+		g.highScore = Make("HighScore", g.area2.transform, Vector3.zero, false);
 		g.globalScoreObj = Make("GlobalScore", g.area2.transform);
 		g.globalScore = Text("Value", g.globalScoreObj.transform);
 		g.helmets = Make("Helmets", t, Vector3.zero, false);

@@ -19,7 +19,7 @@ public class AudioSourcePool
 		owner = _owner;
 		while (_createNow && sources.Count < size)
 		{
-			sources.Add(owner.AddComponent<AudioSource>());
+			sources.Add(AddSource());
 		}
 	}
 
@@ -28,10 +28,18 @@ public class AudioSourcePool
 		AudioSource source = sources.Find(_source => !_source.isPlaying);
 		if (source == null)
 		{
-			source = sources.Count < size ? owner.AddComponent<AudioSource>() : sources[0];
+			source = sources.Count < size ? AddSource() : sources[0];
 		}
 		sources.Remove(source);
 		sources.Add(source);
+		return source;
+	}
+
+	// A source keeps its last clip: it must not play it again when its object is switched back on
+	private AudioSource AddSource()
+	{
+		AudioSource source = owner.AddComponent<AudioSource>();
+		source.playOnAwake = false;
 		return source;
 	}
 }

@@ -791,6 +791,7 @@ public class GameMode : MonoBehaviour
 	private void ResetStatics()
 	{
 		introPlayed = false;
+		firstTime = true;
 		retriesCounter = retriesLeftToSkipLevel;
 		UserRotableObject2.rotableObjectRotations.Clear();
 		BravoFlurry.EndTimedEvent("Level");

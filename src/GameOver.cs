@@ -219,7 +219,7 @@ void OnDisable()
 
 		BravoTransformMethods.BravoSetActiveRecursively(worldNameLevelName.gameObject, true);
 		worldName.SetKey(Blackboard.Instance.currentWorld);
-		levelName.SetText(_levelName);
+		levelName.SetText(SaveData.GetRelativeLevelNumber(Blackboard.Instance.currentWorld, _levelName));
 		iTween.MoveFrom(worldNameLevelName, worldNameLevelName.transform.position + Vector3.up * 300f, 0.3f);
 
 		BravoTransformMethods.BravoSetActiveRecursively(buttons, true);

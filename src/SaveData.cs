@@ -30,6 +30,7 @@ public class SaveData
 
 		if (_totalScore > levelsData [_currentLevel].mainScore) {
 			hasImproves = true;
+			AddWorldScore (_world, _totalScore - levelsData [_currentLevel].mainScore);
 			levelsData [_currentLevel].mainScore = _totalScore;
 			if (levelsData [_currentLevel].mainScore >= _levelInfo.star3Points) {
 				levelsData [_currentLevel].state = LevelData.LEVEL_STATE.ThreeStars;
@@ -41,7 +42,6 @@ public class SaveData
 		}
 		if (hasImproves) {
 			CalculateGlobalScore ();
-			AddWorldScore (_world, _totalScore);
 		}
 		return hasImproves;
 	}

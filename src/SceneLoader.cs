@@ -34,6 +34,7 @@ public static class SceneLoader
 	private static IEnumerator PlayTransition(SceneTransition _transition, string _sceneName, bool _additive, TransitionEventHandler _onLoaded)
 	{
 		bool finished = false;
+		_transition.ResetCurtain();
 		_transition.StartCoroutine(_transition.Exit(delegate { finished = true; }));
 		while (!finished)
 		{

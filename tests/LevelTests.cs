@@ -102,6 +102,7 @@ public class LevelTests : GameTest
 		Blackboard.Instance.currentWorld = "WORLD_1";
 		Application.LoadLevel("Level1");
 		Step(0.5f);
+		Assert.True(L.Hud.entryLevel.gameObject.activeInHierarchy && !L.Hud.gameObject.activeSelf);   // shown while the intro plays
 		DaredevilBike bike = L.Bike;
 		Assert.Equal(new Vector3(0, 0.5f, 0), bike.transform.position);
 		Assert.Same(bike.transform, L.Driver.transform.parent);
@@ -185,10 +186,10 @@ public class LevelTests : GameTest
 		Ride(62, 3f);
 		Assert.Equal(GameMode.GameState.CAN_DIE, State);
 		Assert.True(L.Hud.acrobatic1.gameObject.activeSelf);
-		Input.SetKey(KeyCode.Alpha1, true);
+		Press(L.Hud.acrobatic1, true);
 		for (int i = 1; i <= 37; i++) Ride(62 + i * 0.3f, 4f, 20f, -10f * i);
 		Assert.True(L.Driver.animation["Acrobatic1"].enabled);
-		Input.SetKey(KeyCode.Alpha1, false);
+		Press(L.Hud.acrobatic1, false);
 		Assert.Equal(500, Score(ScorePoint.PointTypes.FLIP));
 		Assert.Equal(0, Score(ScorePoint.PointTypes.BACKFLIP));
 		for (int i = 1; i <= 37; i++) Ride(75 + i * 0.3f, 4f, 20f, -370f + 10f * i);
@@ -220,6 +221,7 @@ public class LevelTests : GameTest
 	[Fact]
 	public void WinningSavesScoreStarsAndNextLevelAndTheResultsShowRecordGlobalScoreAndPost()
 	{
+		Blackboard.Instance.saveData.worldPoints["WORLD_1"] = 20;
 		SaveLevel("Level1", LevelData.LEVEL_STATE.OneStar, 20);
 		StartRide();
 		StopAt(180);
@@ -238,7 +240,8 @@ public class LevelTests : GameTest
 		Assert.True(Panel.star1.activeSelf && !Panel.star2.activeSelf);
 		Assert.True(Panel.highScore.activeInHierarchy && Panel.levelUnlocked.activeInHierarchy);
 		Assert.Equal(score.ToString(), Text(Panel.globalScore));
-		Assert.Equal("I scored " + score + " points in World 1, level Level1.", Panel.facebookPostScores.GetComponent<FacebookPost>().postMessage);
+		Assert.Equal("1", Text(Panel.levelName));
+		Assert.Equal("I scored " + score + " points in World 1, level 1.", Panel.facebookPostScores.GetComponent<FacebookPost>().postMessage);
 		Assert.Empty(IABAndroid.log);
 	}
 

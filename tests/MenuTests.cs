@@ -211,7 +211,7 @@ public class MenuTests : GameTest
 		Assert.Equal(State.NoStar, SavedFile().levelsData["Level1"].state);
 	}
 
-	// Stars follow the best score; a lower or equal score changes nothing and says so.
+	// Stars follow the best score; a lower or equal score changes nothing and says so; the world's score grows by each improvement.
 	[Fact]
 	public void AddPointsKeepsTheBestScoreAndItsStars()
 	{
@@ -228,6 +228,7 @@ public class MenuTests : GameTest
 		save.UnlockLevel("Level2");
 		save.AddPoints(150, "Level2", info, "WORLD_1");
 		Assert.Equal(450, save.globalScore);
+		Assert.Equal(450, save.worldPoints["WORLD_1"]);
 	}
 
 	// Levels are numbered across the worlds of the levels definition (12 each); nothing past the last level unlocks.
@@ -429,6 +430,10 @@ public class MenuTests : GameTest
 		AudioSource click = SoundManager.Instance.GetComponents<AudioSource>().Single(s => s.isPlaying);
 		Assert.Equal("Click", click.clip.name);
 		Assert.Equal(1f, click.volume);
+
+		TapOn(options.toggleSoundButton);   // off and on again: only the last tap's click plays, no old one again
+		TapOn(options.toggleSoundButton);
+		Assert.Single(SoundManager.Instance.GetComponents<AudioSource>(), s => s.isPlaying);
 	}
 
 	// Job 6
@@ -484,6 +489,12 @@ public class MenuTests : GameTest
 		Assert.True(transition != null);
 		Assert.InRange(curtain.position.x, -2799f, -500f);
 		Step(1f);
+		Assert.Equal(-2800f, curtain.position.x, 3);
+
+		SceneLoader.LoadScene("MainMenu", false);   // the next change plays from the curtain's first place again
+		Step(0.3f);
+		Assert.InRange(curtain.position.x, -2799f, -1f);
+		Step(1.4f);
 		Assert.Equal(-2800f, curtain.position.x, 3);
 	}
 }

@@ -181,7 +181,6 @@ public class ServiceTests : GameTest
 		Assert.Equal(1, Interstitials);
 		Assert.True(Saved().levelWithAdsReatched);
 
-		ads.WillPresentFullScreen();   // the platform shows the interstitial
 		Play("Level5");
 		int retries = 0;
 		while (Interstitials == 1 && retries < 10)
@@ -190,6 +189,9 @@ public class ServiceTests : GameTest
 			retries++;
 		}
 		Assert.InRange(retries, Blackboard.Instance.intersitialMinFreq + 1, Blackboard.Instance.intersitialMaxFreq);
+		Assert.Contains("ForceAdsRefresh", AdsLibBinding.log);
+		Crash();
+		Assert.Single(AdMobAndroid.log, l => l.StartsWith("createBanner"));
 	}
 
 	[Fact]
@@ -233,12 +235,14 @@ public class ServiceTests : GameTest
 		Tap(hud.pauseScreen.selectLevelButton, hud.camera);
 		Step();
 		Assert.Equal("LevelSelectionWorld1", Application.loadedLevelName);
+		Play("Level1");
 		Assert.Equal(new[]
 		{
 			"onStartSession ",
 			"logEvent Level {\"World\":\"WORLD_1\",\"Level\":\"Level1\"} timed",
 			"logEvent ControlAccelerometer {\"Mode\":\"True\"}",
-			"endTimedEvent Level"
+			"endTimedEvent Level",
+			"logEvent Level {\"World\":\"WORLD_1\",\"Level\":\"Level1\"} timed"
 		}, FlurryAndroid.log);
 	}
 

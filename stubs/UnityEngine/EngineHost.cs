@@ -1,4 +1,4 @@
-// Stand-in for the Unity engine (UnityEngine): the host loop (frames, messages, coroutines, Invoke, destroys, scene loads) and Time.
+// Stand-in for the Unity engine (UnityEngine): the host loop (frames, messages, coroutines, Invoke, image effects, GUI, destroys, scene loads) and Time.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -23,7 +23,7 @@ namespace UnityEngine
 
 		public static void RegisterScene(string name, Action build) => scenes[name] = build;
 
-		// One frame: input edges, Starts, FixedUpdates on fixed steps, Update, Invoke and coroutines, LateUpdate, end of frame.
+		// One frame: input edges, Starts, FixedUpdates on fixed steps, Update, Invoke and coroutines, LateUpdate, image effects, OnGUI, end of frame.
 		public static void Step(float deltaTime)
 		{
 			inStep = true;
@@ -48,6 +48,8 @@ namespace UnityEngine
 				if (Time.t >= i.due && Time.frameCount > i.frame && invokes.Remove(i) && !i.owner.destroyed) Call(i.owner, i.name);
 			Pump(0);
 			Broadcast("LateUpdate");
+			Render();
+			Broadcast("OnGUI");
 			Pump(2);
 			foreach (var d in doomed.ToArray())
 				if (Time.t >= d.due) { doomed.Remove(d); Kill(d.obj); }
@@ -89,6 +91,19 @@ namespace UnityEngine
 		{
 			foreach (var b in behaviours.ToArray())
 				if (b.isOn && b.started && !b.destroyed) Call(b, message);
+		}
+
+		// Once the cameras have drawn (nothing is drawn here): the image effects on each enabled camera's object get the screen.
+		static void Render()
+		{
+			foreach (var camera in Camera.allCameras.OrderBy(c => c.depth))
+				foreach (var b in camera.GetComponents<Behaviour>())
+				{
+					var m = b.GetType().GetMethod("OnRenderImage", BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
+					if (m == null || !b.isOn || !b.started || b.destroyed) continue;
+					try { m.Invoke(b, new object[] { new RenderTexture(Screen.width, Screen.height, 24), new RenderTexture(Screen.width, Screen.height, 24) }); }
+					catch (TargetInvocationException e) { Debug.LogException(e.InnerException); }
+				}
 		}
 
 		// Message methods are found by name, public or not, inherited too; one returning IEnumerator runs as a coroutine.

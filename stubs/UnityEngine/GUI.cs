@@ -1,10 +1,14 @@
-// Stand-in for the Unity engine (UnityEngine): immediate-mode GUI and gizmos, which draw nothing here.
+// Stand-in for the Unity engine (UnityEngine): immediate-mode GUI and gizmos, which draw nothing here; a GUI button answers the mouse.
 namespace UnityEngine
 {
 	public static class GUI
 	{
 		public static Color color = Color.white;
-		public static bool Button(Rect position, string text) { return false; }
+		// True on the frame the mouse button is released inside the rectangle (GUI rectangles count y from the top of the screen).
+		public static bool Button(Rect position, string text)
+		{
+			return Input.GetMouseButtonUp(0) && position.Contains(new Vector2(Input.mousePosition.x, Screen.height - Input.mousePosition.y));
+		}
 		public static string TextArea(Rect position, string text) { return text; }
 		public static Vector2 BeginScrollView(Rect position, Vector2 scrollPosition, Rect viewRect) { return scrollPosition; }
 		public static void EndScrollView() { }

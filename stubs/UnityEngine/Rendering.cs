@@ -1,5 +1,10 @@
-// Stand-in for the Unity engine (UnityEngine): renderers, materials, textures, meshes, texts, lights, particles and render settings, as state only (nothing is drawn).
+// Stand-in for the Unity engine (UnityEngine): renderers, materials, textures, meshes, texts, lights, particles and render settings, as state only (nothing is drawn); textures encode as blank PNGs.
+using System;
+using System.Buffers.Binary;
 using System.Collections.Generic;
+using System.IO;
+using System.IO.Compression;
+using System.Text;
 
 namespace UnityEngine
 {
@@ -32,7 +37,7 @@ namespace UnityEngine
 
 	public class Texture : Object { public int width, height; }
 	public enum TextureFormat { Alpha8 = 1, ARGB4444 = 2, RGB24 = 3, RGBA32 = 4, ARGB32 = 5 }
-	// A blank texture.
+	// A blank texture: its pixels are clear black, as nothing is drawn.
 	public class Texture2D : Texture
 	{
 		public Texture2D() { }
@@ -40,7 +45,44 @@ namespace UnityEngine
 		public Texture2D(int w, int h, TextureFormat format, bool mipmap) : this(w, h) { }
 		public void ReadPixels(Rect source, int x, int y) { }
 		public void Apply() { }
-		public byte[] EncodeToPNG() { return new byte[0]; }
+
+		// A PNG of the texture's size: 8-bit RGBA rows, each with filter byte 0, deflated into one IDAT chunk.
+		public byte[] EncodeToPNG()
+		{
+			MemoryStream pixels = new MemoryStream();
+			using (ZLibStream z = new ZLibStream(pixels, CompressionLevel.Optimal, true))
+				for (int y = 0; y < height; y++) z.Write(new byte[1 + width * 4]);
+			byte[] header = new byte[13];
+			BinaryPrimitives.WriteInt32BigEndian(header, width);
+			BinaryPrimitives.WriteInt32BigEndian(header.AsSpan(4), height);
+			header[8] = 8;
+			header[9] = 6;
+			MemoryStream png = new MemoryStream();
+			png.Write(new byte[] { 137, 80, 78, 71, 13, 10, 26, 10 });
+			Chunk(png, "IHDR", header);
+			Chunk(png, "IDAT", pixels.ToArray());
+			Chunk(png, "IEND", new byte[0]);
+			return png.ToArray();
+		}
+
+		// Length, type, data, and the CRC-32 of type and data.
+		static void Chunk(MemoryStream png, string type, byte[] data)
+		{
+			byte[] body = new byte[4 + data.Length], number = new byte[4];
+			Encoding.ASCII.GetBytes(type, 0, 4, body, 0);
+			data.CopyTo(body, 4);
+			uint crc = 0xFFFFFFFF;
+			foreach (byte b in body)
+			{
+				crc ^= b;
+				for (int k = 0; k < 8; k++) crc = (crc >> 1) ^ (0xEDB88320u & (0u - (crc & 1)));
+			}
+			BinaryPrimitives.WriteInt32BigEndian(number, data.Length);
+			png.Write(number);
+			png.Write(body);
+			BinaryPrimitives.WriteUInt32BigEndian(number, ~crc);
+			png.Write(number);
+		}
 	}
 	public enum RenderTextureFormat { ARGB32 = 0, Default = 7 }
 	public class RenderTexture : Texture
