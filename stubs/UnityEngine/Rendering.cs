@@ -50,8 +50,9 @@ namespace UnityEngine
 		public byte[] EncodeToPNG()
 		{
 			MemoryStream pixels = new MemoryStream();
+			byte[] row = new byte[1 + width * 4];
 			using (ZLibStream z = new ZLibStream(pixels, CompressionLevel.Optimal, true))
-				for (int y = 0; y < height; y++) z.Write(new byte[1 + width * 4]);
+				for (int y = 0; y < height; y++) z.Write(row);
 			byte[] header = new byte[13];
 			BinaryPrimitives.WriteInt32BigEndian(header, width);
 			BinaryPrimitives.WriteInt32BigEndian(header.AsSpan(4), height);
