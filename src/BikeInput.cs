@@ -96,7 +96,7 @@ public class BikeInput : MonoBehaviour
 		if ((!accelerate && !brake))
 		{
 			verticalAxis += -Mathf.Sign(verticalAxis) * smooth * Time.deltaTime;
-			if (verticalAxis <= smooth)
+			if (Mathf.Abs(verticalAxis) <= smooth * Time.deltaTime)
 			{
 				verticalAxis = 0;
 			}
@@ -118,7 +118,7 @@ public class BikeInput : MonoBehaviour
 		if (!Blackboard.Instance.saveData.controlWithAccelerometer && !leanForward && !leanBackward)
 		{
 			horizontalAxis += -Mathf.Sign(horizontalAxis) * smooth * Time.deltaTime;
-			if (horizontalAxis <= smooth)
+			if (Mathf.Abs(horizontalAxis) <= smooth * Time.deltaTime)
 			{
 				horizontalAxis = 0;
 			}

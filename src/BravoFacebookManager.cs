@@ -146,13 +146,14 @@ public class BravoFacebookManager: MonoBehaviour
 	{
 		var www = new WWW( _url );
 		yield return www;
-		if (!profilePictures.ContainsKey(_profileId))
+		// A failed download is handed on but not kept, so a later request tries again.
+		if (www.error == null && !profilePictures.ContainsKey(_profileId))
 		{
 			profilePictures.Add(_profileId, www.texture);
 		}
 		
 		if (PictureReadyEvent != null)
-			PictureReadyEvent(_profileId, profilePictures[_profileId]);
+			PictureReadyEvent(_profileId, www.error == null ? profilePictures[_profileId] : www.texture);
 	}
 	
 	private void RequestUserData()

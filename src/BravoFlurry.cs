@@ -16,7 +16,7 @@ public class BravoFlurry : MonoBehaviour {
 	}
 
 	public static void EndTimedEventWithParameters(string _eventName, Dictionary<string, string> _parameters){
-		FlurryAndroid.endTimedEvent(_eventName);
+		FlurryAndroid.endTimedEvent(_eventName, _parameters);
 	}
 
 	public static void StartSession(){

@@ -84,6 +84,8 @@ public abstract class BravoText : MonoBehaviour
 	
 	public void SetKey(string _newKey){
 		originalText = _newKey;
+		tags = null;
+		values = null;
 		TranslateText();
 	}
 	

@@ -17,6 +17,13 @@ public class ButtonTest : MonoBehaviour
 		button.onTouchUp += HandleButtononTouchUp;
 	}
 	
+	void OnDisable()
+	{
+		button.onTouchDown -= HandleButtononTouchDown;
+		button.onTouchCancelled -= HandleButtononTouchCancelled;
+		button.onTouchUp -= HandleButtononTouchUp;
+	}
+	
 	void OnGUI()
 	{
 		GUI.TextArea(new Rect(60, 0, 300, 800), text);

@@ -34,6 +34,7 @@ public class DataStore<T>
         }
         else
         {
+            ObjectTray = default(T);
             Debug.LogError(path + " not found");
         }
         return ObjectTray;

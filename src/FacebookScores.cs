@@ -206,6 +206,7 @@ public class FacebookScores : MonoBehaviour
 		if (BravoFacebookManager.Instance != null)
 		{
 			BravoFacebookManager.Instance.AllInfoReadyEvent += AllInfoReadyHandler;
+			BravoFacebookManager.Instance.PictureReadyEvent -= PictureReadyHandler;
 		}
 		FacebookManager.loggedOutEvent -= LogoutSucceed;
 		readyPictures = 0;
@@ -216,6 +217,7 @@ public class FacebookScores : MonoBehaviour
 		if (BravoFacebookManager.Instance != null)
 		{
 			BravoFacebookManager.Instance.AllInfoReadyEvent -= AllInfoReadyHandler;
+			BravoFacebookManager.Instance.PictureReadyEvent -= PictureReadyHandler;
 		}
 		FacebookManager.loggedOutEvent -= LogoutSucceed;
 	}

@@ -189,9 +189,9 @@ public abstract class FixedText : MonoBehaviour {
 
 					// Trace with a zone width of 10, 4-unit words and 1-unit spaces for "aa bb
 					// cc": " aa"=5 fits, "aa bb"=9 fits, "aa bb cc"=14 overflows, so "aa bb\n" is
-					// flushed and "cc" starts the next line. If the very first word overflows, an
-					// empty line is emitted before it.
-					if( lineLenght > drawableZone.x ) {
+					// flushed and "cc" starts the next line. A word too wide for an empty line stays
+					// on it.
+					if( lineLenght > drawableZone.x && lineString != string.Empty ) {
 						// Add the current line to the final result
 						finalLines 	= finalLines + lineString+"\n";
 						// Start a new line with the current word

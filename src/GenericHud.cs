@@ -187,7 +187,7 @@ public class GenericHud : MonoBehaviour
         {
             Acrobatic3On(null);
         }
-        else if (!Input.GetKeyDown(KeyCode.Alpha3) && this.acrobatic3.getState() != SpriteButton.ButtonState.Click)
+        else if (!Input.GetKey(KeyCode.Alpha3) && this.acrobatic3.getState() != SpriteButton.ButtonState.Click)
         {
             Acrobatic3Off(null);
         }

@@ -55,9 +55,9 @@ public class HUDIndicator : MonoBehaviour {
 			}
 
 			inScreenCoordinates = MainCamera.WorldToScreenPoint(target.position);
-			// A target behind the camera has a negative z. Flipping the whole vector mirrors x and
-			// y, so the arrow still points to the correct side.
-			inScreenCoordinates *= Mathf.Sign ((inScreenCoordinates).z);
+			// A target behind the camera has a negative z and its screen point mirrored through the
+			// screen centre. Mirroring it back through the centre puts the arrow on the correct side.
+			inScreenCoordinates = (Vector3)origin + (inScreenCoordinates - (Vector3)origin) * Mathf.Sign ((inScreenCoordinates).z);
 
 			float minDistance = float.MaxValue;
 			
@@ -131,6 +131,7 @@ public class HUDIndicator : MonoBehaviour {
 	public void SetTarget(Transform _targetToFollow)
 	{
 		target = _targetToFollow;
+		targetRenderer = target != null ? target.renderer : null;
 	}
 
 	public void ToggleArrow(bool _option)

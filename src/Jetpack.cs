@@ -76,7 +76,8 @@ public class Jetpack : MonoBehaviour {
 			}
 
 			jetpackModel.audio.loop = false;
-			SoundManager.Instance.Play3DSound(endSound,jetpackModel.audio);
+			// The model is hidden by now, so the end sound plays on a source of its own at the model's place.
+			SoundManager.Instance.Play3DSound(endSound, jetpackModel.audio.minDistance, jetpackModel.audio.maxDistance, jetpackModel.transform.position);
 
 			(FindObjectOfType(typeof(GameCamera)) as GameCamera).maxVelocity = cameraaOiginalMaxSpeed;
 

@@ -10,6 +10,14 @@ public class MobileBloomBravo : MonoBehaviour
 
 	RenderTextureFormat rtFormat = RenderTextureFormat.Default;
 	
+	void OnEnable ()
+	{
+		if (materialBloom == null)
+		{
+			materialBloom = new Material (bloomShader);
+		}
+	}
+	
 	void OnDisable ()
 	{
 		
@@ -23,8 +31,8 @@ public class MobileBloomBravo : MonoBehaviour
 	void OnRenderImage (RenderTexture source, RenderTexture destination)
 	{
 		
-		RenderTexture rt4 = RenderTexture.GetTemporary (source.width/4, source.height/4, (int)rtFormat);
-		RenderTexture rt42 = RenderTexture.GetTemporary (source.width/4, source.height/4, (int)rtFormat);
+		RenderTexture rt4 = RenderTexture.GetTemporary (source.width/4, source.height/4, 0, rtFormat);
+		RenderTexture rt42 = RenderTexture.GetTemporary (source.width/4, source.height/4, 0, rtFormat);
 
 		materialBloom.SetVector ("_Parameter", new Vector4 (0.0f, 0.0f, 0.0f,  (1.0f - intensity)));
 		// prepare & downsample

@@ -24,7 +24,7 @@ public class OnGUIConsole : MonoBehaviour
 
 		if (!hide)
 		{
-			scrollPosition = GUI.BeginScrollView(new Rect(0,0,Screen.width, Screen.height / 2f), scrollPosition, new Rect(0,0,Screen.width, 3500));
+			scrollPosition = GUI.BeginScrollView(new Rect(0,0,Screen.width, Screen.height / 2f), scrollPosition, new Rect(0,0,Screen.width, 32 + logs.Count * 95));
 			
 			if (GUI.Button(new Rect(0, 0, 60, 30), "Clear"))
 			{

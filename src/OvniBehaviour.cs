@@ -225,8 +225,10 @@ public class OvniBehaviour : MonoBehaviour
 
 	IEnumerator WaitForStart()
 	{
-	    // The ray starts off and is forced on only after startDelay has passed.
+	    // The ray starts off and is forced on only after startDelay has passed; the off phase
+	    // in LateUpdate counts from that moment.
 	    ToggleRay(false);
+		lastTime = Time.timeSinceLevelLoad + startDelay;
 	
 		yield return new WaitForSeconds(startDelay);
 

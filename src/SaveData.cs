@@ -25,7 +25,9 @@ public class SaveData
 		bool hasImproves = false;
 
 		if (!levelsData.ContainsKey (_currentLevel)) {
-			UnlockLevel (Application.loadedLevelName); //Dev purpose
+			if (!UnlockLevel (_currentLevel)) { //Dev purpose
+				return false;
+			}
 		}
 
 		if (_totalScore > levelsData [_currentLevel].mainScore) {
@@ -118,7 +120,9 @@ public class SaveData
 			Debug.Log (_levelName + " does not follow level name format of LevelXXX");
 			return -1;
 		}
-		number = int.Parse (numberString);
+		if (!int.TryParse (numberString, out number)) {
+			return -1;
+		}
 		return number;
 	}
 

@@ -35,7 +35,7 @@ public class ScoreAction : MonoBehaviour
     private string GetFloatString(float _number)
     {
         string toReturn = string.Empty;
-        string[] parts = _number.ToString().Split('.');
+        string[] parts = _number.ToString(System.Globalization.CultureInfo.InvariantCulture).Split('.');
         if (parts.Length > 1)
         {
             toReturn = parts[0] + "." + parts[1].Substring(0, 1);

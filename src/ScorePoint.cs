@@ -104,7 +104,7 @@ public class ScorePoint
     public void Multiplier(int multiplier)
     {
         __multiplier += multiplier;
-        __score *= __multiplier;
+        __score *= multiplier;
     }
 
     public float GetValue()

@@ -10,7 +10,7 @@ public class ScreenShotTaker : MonoBehaviour
 	
 	void Update()
 	{
-		if (Input.GetKey(KeyCode.Alpha1))
+		if (Input.GetKeyDown(KeyCode.Alpha1))
 		{
 			StartCoroutine (ScreenshotEncode());
 			print ("ScreenShot Taken!");

@@ -144,6 +144,12 @@ public class SelectLevel : MonoBehaviour
 		buttonBack.onTouchUp += ButtonBackTouch;
 		buttonArrowLeft.onTouchUp += PageBackWard;
 		buttonArrowRight.onTouchUp += PageForward;
+		
+		foreach (MeshButton button in levelButtons)
+		{
+			button.onTouch -= LevelClicked;
+			button.onTouch += LevelClicked;
+		}
 	}
 	
 	void OnDisable ()

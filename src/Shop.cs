@@ -58,6 +58,7 @@ public abstract class Shop : MonoBehaviour
             openShopButton.onTouchUp -= HandleOpenShopButtononTouchUp;
         }
         restorePurchases.onTouchUp -= HandleRestorePurchasesonTouchUp;
+        close.onTouchUp -= Close;
         IABAndroidManager.billingSupportedEvent -= ProductListReceivedAndroid;
         IABAndroidManager.purchaseSucceededEvent -= PurchaseSuccessfulAndroid;
         IABAndroidManager.purchaseCancelledEvent -= PurchaseEndAndroid;

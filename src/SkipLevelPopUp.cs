@@ -22,6 +22,8 @@ public class SkipLevelPopUp : MonoBehaviour {
 	
 	void HandleNoonTouchUp (InputManager.TouchCollision _collisionInfo)
 	{
+		yes.onTouchUp -= HandleYesonTouchUp;
+		no.onTouchUp -= HandleNoonTouchUp;
 		Time.timeScale = 1f;
 		gameObject.SetActive(false);
 	}

@@ -79,6 +79,9 @@ public class ToggleSpriteButton : UIControl
 	}
 
 	public override void OnTouchUp (InputManager.TouchCollision _collisionInfo){
+		if(!_controlEnable){
+			return;
+		}
 		currentStateIndex = (currentStateIndex + 1) % buttonStates.Length;
 		SetState(currentStateIndex);
 		if(onTouch != null){

@@ -187,10 +187,8 @@ public class TwoWheelVehicle : MonoBehaviour
 			ambientSound = soundsBank.getAmbient();
 			engineReleaseHighRPM = soundsBank.getEngineReleaseHighRPM();
 			driftAudioClip = soundsBank.getSkid();
-				
-			driftSoundSource = gameObject.AddComponent<AudioSource>();
-
 		}
+		driftSoundSource = gameObject.AddComponent<AudioSource>();
 	}
 
 	protected virtual void Start()
@@ -313,7 +311,7 @@ public class TwoWheelVehicle : MonoBehaviour
 			}
 		}
 		if (engineSoundSource != null) {
-			if (engineSoundSource.isPlaying) {
+			if (engineSoundSource.isPlaying && engineSoundSource.clip != turnOffEngine) {
 				engineSoundSource.loop = false;
 				engineSoundSource.Stop ();
 			}
@@ -345,7 +343,7 @@ public class TwoWheelVehicle : MonoBehaviour
 	protected virtual void OnRunningFixedUpdate()
 	{
 		if (usingBackDrive)
-			torqueModifier *= 0.25f;
+			torqueModifier = carSpecs.torqueCurve.Evaluate (cachedTransform.InverseTransformDirection (cachedRigidbody.velocity).z) * torqueFactor * 0.25f;
 		
 		if (Wheel_Front.isGrounded && Wheel_Rear.isGrounded) 
 			{
@@ -421,8 +419,9 @@ public class TwoWheelVehicle : MonoBehaviour
 				wheelModelRear.position = Wheel_Rear.transform.position + Vector3.up * 0.25f;
 			}
 
-			// Engine sounds, according with the gas pedal and the engine RPM
-		if (acceleratorPedalPosition > 0) 
+			// Engine sounds, according with the gas pedal and the engine RPM, once the turn-on clip has played
+		bool turningOn = engineSoundSource.clip == turnOnEngine && engineSoundSource.isPlaying;
+		if (!turningOn && acceleratorPedalPosition > 0) 
 			{
 				if (engineSoundSource.clip != engineThrotle || !engineSoundSource.isPlaying) 
 					{
@@ -481,7 +480,7 @@ public class TwoWheelVehicle : MonoBehaviour
 						SoundManager.Instance.Play3DSound(engineIdle, engineSoundSource);
 					}
 			} 
-			else if (engineSoundSource.clip != engineIdle)
+			else if (!turningOn && engineSoundSource.clip != engineIdle)
 					{
 						PrepareAudioSource(ref engineSoundSource, true);
 						SoundManager.Instance.Play3DSound(engineIdle, engineSoundSource);

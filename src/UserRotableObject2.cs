@@ -78,6 +78,7 @@ public class UserRotableObject2 : MonoBehaviour
 		{
 			transform.localRotation = UserRotableObject2.rotableObjectRotations[transform.parent.name];
 		}
+		targetQuaternion = transform.localRotation;
 	}
 	
 	void OnEnable()
@@ -123,9 +124,11 @@ public class UserRotableObject2 : MonoBehaviour
 				// upperAngleLimit. With limits of 30 and 60, a pointer at −45 degrees gives −30.
 				float resultAngle = BravoMaths.ClampAngle(angle * sign, -lowerAngleLimit, upperAngleLimit);
 			
-				// Stop runs on every frame the pointer stays past a limit. Its iTween check keeps
-				// the flashes from stacking.
-				if (resultAngle == -lowerAngleLimit || resultAngle == upperAngleLimit)
+				// Stop runs once as the pointer reaches a limit, not again while it stays there.
+				bool wasAtLimit = upperLimit || lowerLimit;
+				upperLimit = resultAngle == upperAngleLimit;
+				lowerLimit = resultAngle == -lowerAngleLimit;
+				if ((upperLimit || lowerLimit) && !wasAtLimit)
 				{
 					Stop();		
 				}
@@ -156,6 +159,7 @@ public class UserRotableObject2 : MonoBehaviour
 	{
 
 		introCamera.editingObject = true;
+		previousPosition = Vector3.zero;
 		audio.clip = moveObjectLoopSound;
 		audio.loop = true;
 		audio.Play();
@@ -314,13 +318,15 @@ public class UserRotableObject2 : MonoBehaviour
 	private void SaveRotation()
 	{
 		string name = transform.parent.name;
+		// Without rotary mode the object may still be easing, so the pose it is heading for is kept.
+		Quaternion rotation = isRotary ? transform.localRotation : targetQuaternion;
 		if(!UserRotableObject2.rotableObjectRotations.ContainsKey(name))
 		{
-			UserRotableObject2.rotableObjectRotations.Add(name,transform.localRotation);
+			UserRotableObject2.rotableObjectRotations.Add(name,rotation);
 		}
 		else
 		{
-			UserRotableObject2.rotableObjectRotations[name] = transform.localRotation;
+			UserRotableObject2.rotableObjectRotations[name] = rotation;
 		}
 	}
 	/// <summary>

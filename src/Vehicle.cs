@@ -216,6 +216,9 @@ public class Vehicle : MonoBehaviour
 
     protected virtual void OnCollisionEnter(Collision collision)
     {
+        if (soundsBank == null)
+            return;
+
         if (collision.impactForceSum.sqrMagnitude > 500)
         {
             AudioClip clip = soundsBank.getHeavyHit();
@@ -269,7 +272,7 @@ public class Vehicle : MonoBehaviour
             ambientalSoundSource = null;
         }
 
-        if (engineSoundSource != null && engineSoundSource.isPlaying)
+        if (engineSoundSource != null && engineSoundSource.isPlaying && engineSoundSource.clip != turnOffEngine)
         {
             engineSoundSource.loop = false;
             engineSoundSource.Stop();
@@ -468,8 +471,9 @@ public class Vehicle : MonoBehaviour
             WheelModelRR.position = Wheel_RR.transform.position + Vector3.up * 0.25f;
         }
 
-        // And now, let us play that cool sound! - if the car is over a certain speed
-        if (cachedTransform.InverseTransformDirection(cachedRigidbody.velocity).z > minSpeed)
+        // And now, let us play that cool sound! - if the car is over a certain speed, once the turn-on clip has played
+        bool turningOn = engineSoundSource.clip == turnOnEngine && engineSoundSource.isPlaying;
+        if (!turningOn && cachedTransform.InverseTransformDirection(cachedRigidbody.velocity).z > minSpeed)
         {
             if (engineSoundSource.clip != engineThrotle || !engineSoundSource.isPlaying)
             {
@@ -513,7 +517,7 @@ public class Vehicle : MonoBehaviour
                 engineSoundSource.pitch = pitch;
             }
         }
-        else
+        else if (!turningOn)
         {
             if (engineSoundSource.clip != engineIdle)
             {

@@ -120,7 +120,7 @@ public class VisualPoint : MonoBehaviour {
 
     private string GetFloatString(float _float) {
 
-        string floatString = _float.ToString();
+        string floatString = _float.ToString(System.Globalization.CultureInfo.InvariantCulture);
 
         if (floatString.Contains(".")) {
 

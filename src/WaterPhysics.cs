@@ -23,7 +23,7 @@ public class WaterPhysics : MonoBehaviour {
 	
 	void OnTriggerEnter (Collider other)
 	{
-		if(other.tag == "Ragdoll")
+		if(other.tag == "Ragdoll" && playerFellToWater != null)
 		{
 			playerFellToWater(other.transform);
 		}

@@ -393,6 +393,18 @@ public class LevelTests : GameTest
 		Tap(Panel.nextButton, HudCamera);
 		Step();
 		Assert.Equal("Level2", Application.loadedLevelName);
+
+		// The skip pop-up, refused and opened again, skips once
+		EngineHost.RegisterScene("Level3", () => Scenes.BuildLevel1());
+		Step(3f);
+		SkipLevelPopUp skip = L.Hud.nextLevelPopUp;
+		skip.Open();
+		Tap(skip.no, HudCamera);
+		skip.Open();
+		Tap(skip.yes, HudCamera);
+		Step();
+		Assert.Equal("Level3", Application.loadedLevelName);
+		Assert.Single(FlurryAndroid.log, e => e.StartsWith("logEvent SkipLevel"));
 	}
 
 	// Pause's time scale: pausing in the crash's slow motion still stops time, and closing gives normal time back.
@@ -438,10 +450,44 @@ public class LevelTests : GameTest
 		Assert.True(hips.parent.GetComponent<RagdollController>().fire.gameObject.activeInHierarchy);
 		Assert.Equal("Burning(Clone)", hips.GetChild(0).name);
 
+		Scenes.Box(hips.parent.gameObject, Vector3.one);
+		Enter(water, hips.parent);   // the ragdoll itself, with nothing listening for its fall
 		Scenes.Box(hips.gameObject, Vector3.one);
 		Enter(water, hips);
 		Step();
 		Assert.Equal(1000f, hips.rigidbody.mass);
 		Assert.Single(GameObject.FindObjectsOfType(typeof(Transform)).Cast<Transform>(), t => t.name == "Splash(Clone)");
+	}
+
+	[Fact]
+	public void AUfoRayStaysOffForItsStartDelayThenRunsItsFullOnPhase()
+	{
+		OvniBehaviour ufo = null;
+		EngineHost.RegisterScene("Level1", () =>
+		{
+			Scenes.BuildLevel1();
+			GameObject go = Scenes.Make("Ufo", null, new Vector3(30, 10, 0));
+			go.AddComponent<AudioSource>();
+			ufo = go.AddComponent<OvniBehaviour>();
+			ufo.weapon = Scenes.Make("Weapon", go.transform).transform;
+			ufo.particleOnHit = Scenes.Make("Sparks", Scenes.PrefabHolder());
+			ufo.particleOnHit.AddComponent<ParticleSystem>();
+			ufo.onRayEffect = Scenes.Make("Glow", go.transform);
+			ufo.onRayEffect.AddComponent<ParticleSystem>();
+			ufo.enableRotation = false;
+			ufo.startDelay = 3;
+			ufo.timeOn = 2;
+			ufo.timeOff = 1;
+		});
+		Application.LoadLevel("Level1");
+		Renderer ray = ufo.GetComponent<LineRenderer>();
+		Step(2f);
+		Assert.False(ray.enabled);
+		Step(1.5f);
+		Assert.True(ray.enabled);
+		Step(1f);
+		Assert.True(ray.enabled);
+		Step(1f);
+		Assert.False(ray.enabled);
 	}
 }

@@ -302,6 +302,20 @@ public class RideTests : GameTest
 			Assert.Equal(side.Value.y, onHud.y, 0);
 			Assert.Equal(1f, Vector2.Dot(new Vector2(arrow.forward.x, arrow.forward.y).normalized, (side.Value - centre).normalized), 2);
 		}
+
+		// Behind the camera the screen point comes mirrored through the centre: (2000, 500) is left and below
+		target.position = Camera.main.ScreenToWorldPoint(new Vector3(2000, 500, -15));
+		Step();
+		Vector3 behind = HudCamera.WorldToScreenPoint(arrow.position);
+		Assert.Equal(0f, behind.x, 0);
+		Assert.Equal(344.1f, behind.y, 0);
+
+		// A new target in view hides the arrow
+		GameObject sign = Scenes.Make("Sign", null, Camera.main.ScreenToWorldPoint(new Vector3(512, 384, 15)));
+		sign.AddComponent<MeshRenderer>();
+		Mode.hud.GetComponent<HUDIndicator>().SetTarget(sign.transform);
+		Step();
+		Assert.False(arrow.gameObject.activeSelf);
 	}
 
 	// Job 24
@@ -334,6 +348,24 @@ public class RideTests : GameTest
 		DragIcon(300);
 		Assert.Equal(330f, Plank.localEulerAngles.z, 1);
 		Assert.Equal(2, Played("Error"));
+
+		// A rotary prop follows the held pointer and sounds its error once while the pointer stays past a limit
+		EngineHost.RegisterScene("Level5", () => { BuildPropLevel(); GameObject.Find("Plank").GetComponent<UserRotableObject2>().isRotary = true; });
+		Play("Level5", false);
+		AudioSource.played.Clear();
+		Step();
+		System.Func<float, float, Vector3> at = (x, y) => Camera.main.WorldToScreenPoint(new Vector3(x, y, 0));
+		Input.SetMouse(at(5, 3), true);
+		Step();
+		Input.SetMouse(at(5.9f, 0.5f), true);
+		Step(0.2f);
+		Assert.Equal(299.1f, Plank.localEulerAngles.z, 0);
+		Input.SetMouse(at(4.1f, 0.5f), true);
+		Step(0.2f);
+		Assert.Equal(30f, Plank.localEulerAngles.z, 1);
+		Assert.Equal(1, Played("Error"));
+		Input.SetMouse(at(4.1f, 0.5f), false);
+		Step();
 	}
 
 	// The scenery of a level: a helicopter on a path, a storm, a flickering sign and lamp, a ray, the final boss,
@@ -475,6 +507,8 @@ public class RideTests : GameTest
 
 		car.TurnEngine(true);
 		Step();
+		Assert.Equal(new[] { "engineTurnOn", "ambient" }, AudioSource.played.Select(c => c.name));
+		Step(1f);   // the idle loop once the turn-on clip has played
 		Assert.Equal(new[] { "engineTurnOn", "ambient", "engineIdle" }, AudioSource.played.Select(c => c.name));
 		car.rigidbody.velocity = new Vector3(0, 0, 10);
 		Step();
@@ -489,6 +523,16 @@ public class RideTests : GameTest
 		car.TurnEngine(false);
 		Step();
 		Assert.Equal(1, Played("engineTurnOff"));
+		Assert.Contains(car.GetComponents<AudioSource>(), s => s.isPlaying && s.clip != null && s.clip.name == "engineTurnOff");
 		Assert.False(car.GetComponent<DirectionArrow>().arrow.activeSelf);
+
+		// Without a sound bank, a hit is silent and a bike still rides
+		car.soundsBank = null;
+		car.SendMessage("OnCollisionEnter", new Collision { impactForceSum = new Vector3(30, 0, 0) });
+		Assert.Equal(1, Played("heavyHit"));
+		EngineHost.RegisterScene("Level2", () => Scenes.BuildLevel1().levelInfo.selectedBike.soundsBank = null);
+		Play("Level2");
+		Step(0.1f);
+		Assert.Equal(GameMode.GameState.RIDDING, State);
 	}
 }

@@ -252,6 +252,11 @@ public class UiTests : GameTest
 		toggle.SetState(3);        // out of its states: kept
 		Assert.Equal("High", toggle.GetCurrentState());
 		Assert.Equal(3, seen.Count);
+
+		toggle.Enable = false;     // a disabled toggle ignores taps
+		Tap(toggle, camera);
+		Assert.Equal("High", toggle.GetCurrentState());
+		Assert.Equal(3, seen.Count);
 	}
 
 	// Issue 4: a sound played by a button
@@ -331,6 +336,9 @@ public class UiTests : GameTest
 		Assert.Equal(2, QualitySettings.GetQualityLevel());
 		Assert.False(blobShadow.activeSelf);
 		Assert.True(water.activeSelf);
+		bloom.enabled = true;   // switched back on, the bloom renders again
+		Step();
+		Assert.NotNull(bloom.materialBloom.GetTexture("_Bloom"));
 
 		Screen.width = 1280;
 		try
