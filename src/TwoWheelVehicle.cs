@@ -342,9 +342,6 @@ public class TwoWheelVehicle : MonoBehaviour
 	
 	protected virtual void OnRunningFixedUpdate()
 	{
-		if (usingBackDrive)
-			torqueModifier = carSpecs.torqueCurve.Evaluate (cachedTransform.InverseTransformDirection (cachedRigidbody.velocity).z) * torqueFactor * 0.25f;
-		
 		if (Wheel_Front.isGrounded && Wheel_Rear.isGrounded) 
 			{
 			dragForce = carSpecs.dragCoefficent * Mathf.Pow(cachedTransform.InverseTransformDirection(cachedRigidbody.velocity).z, 2);
@@ -386,6 +383,8 @@ public class TwoWheelVehicle : MonoBehaviour
 
 		// Apply torque over time. The duration depends on the torqueFactor.
 		torqueModifier = carSpecs.torqueCurve.Evaluate (cachedTransform.InverseTransformDirection (cachedRigidbody.velocity).z) * torqueFactor;
+		if (usingBackDrive)
+			torqueModifier *= 0.25f;
 
 		// Rotate meshes
 		float degreesPerSecond = Wheel_Rear.rpm / 60 * 360 * Time.deltaTime;
