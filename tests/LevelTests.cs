@@ -1,4 +1,4 @@
-// Jobs 7 to 13: a jump level (the start's Level1) from its start to its end, played on the engine stand-in with the
+// A jump level (the start's Level1) from its start to its end, played on the engine stand-in with the
 // bike moved and the triggers delivered here, as the physics engine would.
 using System;
 using System.Linq;
@@ -94,7 +94,6 @@ public class LevelTests : GameTest
 		Blackboard.Instance.SaveGame();
 	}
 
-	// Job 7
 	[Fact]
 	public void LevelStartShowsIntroEntryPanelAndTutorialThenDragMovesTheCameraAndAccelerateRides()
 	{
@@ -117,7 +116,7 @@ public class LevelTests : GameTest
 		Assert.Equal(new[] { "World 1", "1", "1500" }, new[] { Text(entry.worldName), Text(entry.levelName), Text(entry.bestScore) });
 		Assert.Equal(new[] { 0, 0, 1 }, new[] { entry.helmet1, entry.helmet2, entry.helmet3 }.Select(h => h.currentStateIndex));
 
-		// issue 5: dismissing the tutorial leads to MOVE_CAMERA
+		// Dismissing the tutorial leads to MOVE_CAMERA
 		Tap(L.tutorial.closeButton, HudCamera);
 		Assert.Equal(GameMode.GameState.MOVE_CAMERA, State);
 		Assert.False(L.tutorial.panel.activeInHierarchy);
@@ -141,7 +140,6 @@ public class LevelTests : GameTest
 		Assert.True(L.Hud.brakeButton.gameObject.activeInHierarchy);
 	}
 
-	// Job 8
 	[Fact]
 	public void HudButtonsAndKeysBrakeAccelerateAndLeanAndTheSpeedometerFollowsSpeed()
 	{
@@ -176,7 +174,7 @@ public class LevelTests : GameTest
 		Assert.Equal(360f - 180f * speed / 40f, hud.speedOmeter.needleAxis.eulerAngles.z, 1);
 	}
 
-	// Job 9 (issues 4 and 6): a take-off, a flip and a back-flip counted through AngleDir, an acrobatic held in the
+	// A take-off, a flip and a back-flip counted through AngleDir, an acrobatic held in the
 	// air, a perfect landing, then the braking zone and a perfect stop ending the level won with its stars saved.
 	[Fact]
 	public void JumpScoresFlipsAcrobaticsAndPerfectLandingAndAPerfectStopWinsTheLevel()
@@ -217,7 +215,7 @@ public class LevelTests : GameTest
 		Assert.Equal(5000 + acrobatics, Saved.levelsData["Level1"].mainScore);
 	}
 
-	// Job 10 (issue 4: the post message's tags): a stop 10 m short of the perfect stop beats the saved record.
+	// A stop 10 m short of the perfect stop beats the saved record; the post message's tags are filled in.
 	[Fact]
 	public void WinningSavesScoreStarsAndNextLevelAndTheResultsShowRecordGlobalScoreAndPost()
 	{
@@ -245,7 +243,7 @@ public class LevelTests : GameTest
 		Assert.Empty(IABAndroid.log);
 	}
 
-	// Job 11 (issue 6): landing in the pit, which is not safe ground.
+	// Landing in the pit, which is not safe ground.
 	[Fact]
 	public void CrashOnUnsafeGroundDropsTheRiderInSlowMotionAndOpensTheFailurePanel()
 	{
@@ -273,7 +271,7 @@ public class LevelTests : GameTest
 		Assert.False(Saved.levelsData.ContainsKey("Level2"));
 	}
 
-	// Job 12: at the world's last level, retry from the failure panel until no retry is left, then skip to the next
+	// At the world's last level, retry from the failure panel until no retry is left, then skip to the next
 	// level, which opens the next world from the main menu.
 	[Fact]
 	public void RetryReloadsTheLevelAndSkippingTheLastLevelOfAWorldGoesToTheMenu()
@@ -299,7 +297,6 @@ public class LevelTests : GameTest
 		Assert.True(menu.worlds[1].newWorldUnlocked.gameObject.activeSelf);
 	}
 
-	// Job 13
 	[Fact]
 	public void PauseStopsTimeTogglesControlAndLooserModeSavedAndGoesBackToLevelSelection()
 	{

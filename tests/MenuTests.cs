@@ -153,9 +153,6 @@ public class MenuTests : GameTest
 		options.creditsScreen = credits;
 	}
 
-	// ---- job 1 is in StartTests ----
-
-	// Job 2
 	[Fact]
 	public void ProgressSurvivesARestartThroughTheSaveFile()
 	{
@@ -178,7 +175,7 @@ public class MenuTests : GameTest
 		Assert.False(loaded.gamePurchased);
 	}
 
-	// Job 2: with saving off nothing but the first empty save reaches the file; disableAds buys the game.
+	// With saving off nothing but the first empty save reaches the file; disableAds buys the game.
 	[Fact]
 	public void SavingOffKeepsTheFileAndDisableAdsMarksTheGamePurchased()
 	{
@@ -250,7 +247,6 @@ public class MenuTests : GameTest
 		Assert.Equal(new[] { 3, 2, 1 }, new[] { 1, 2, 3 }.Select(save.GetCurrentStarsInWorld));
 	}
 
-	// Job 3
 	[Fact]
 	public void MainMenuShowsWorldsStarsLocksAndOpensALevelSelection()
 	{
@@ -320,7 +316,6 @@ public class MenuTests : GameTest
 		}
 	}
 
-	// Job 4
 	[Fact]
 	public void LevelGridShowsStarsLocksAndLoadsTheTappedLevel()
 	{
@@ -378,7 +373,6 @@ public class MenuTests : GameTest
 		Assert.Equal("MainMenu", Application.loadedLevelName);
 	}
 
-	// Job 5
 	[Fact]
 	public void OptionsOpenSwitchSoundOffOpenMoreGamesAndClose()
 	{
@@ -436,7 +430,6 @@ public class MenuTests : GameTest
 		Assert.Single(SoundManager.Instance.GetComponents<AudioSource>(), s => s.isPlaying);
 	}
 
-	// Job 6
 	[Fact]
 	public void CreditsListNamesBySurnameInTwoColumnsScrollAndGoBack()
 	{
@@ -471,7 +464,6 @@ public class MenuTests : GameTest
 		Assert.Equal(0f, options.transform.position.y, 3);
 	}
 
-	// Job 26
 	[Fact]
 	public void SceneTransitionExitsLoadsTheSceneAndEnters()
 	{

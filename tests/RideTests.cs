@@ -130,7 +130,7 @@ public class RideTests : GameTest
 		Step();
 	}
 
-	// Job 14 (and issue 6: a bail-out leap scored in the air and ended on the dartboard; issue 4: a recursive activation)
+	// A bail-out leap scored in the air and ended on the dartboard; a recursive activation
 	[Fact]
 	public void BailOutLeapIsScoredInTheAirAndNailedOnTheDartboard()
 	{
@@ -165,7 +165,7 @@ public class RideTests : GameTest
 		Assert.Equal(300 + 800, Blackboard.Instance.saveData.levelsData["Level6"].mainScore);
 	}
 
-	// Job 15: nothing calls AddRagdollPoints yet; its only effect is the private levelScore.
+	// Nothing calls AddRagdollPoints yet; its only effect is the private levelScore.
 	[Fact]
 	public void BoneBreakerScoresEachRagdollHitByItsBodyPart()
 	{
@@ -183,7 +183,6 @@ public class RideTests : GameTest
 		Assert.Equal(0, score[BoneBreakerMode.RAGDOLL_PARTS.Arms]);
 	}
 
-	// Job 16
 	[Fact]
 	public void JetpackPickupFliesTheBikeUntilTheTimeRunsOut()
 	{
@@ -212,7 +211,7 @@ public class RideTests : GameTest
 		Assert.Equal(0, DroppedJetpacks);
 	}
 
-	// Issue 6: the jetpack's flight and its removal; the button used to drop a second jetpack.
+	// The jetpack's flight and its removal; the button used to drop a second jetpack.
 	[Fact]
 	public void JetpackRemoveButtonEndsTheFlightDroppingOneJetpack()
 	{
@@ -227,7 +226,6 @@ public class RideTests : GameTest
 		Assert.Equal(1, DroppedJetpacks);
 	}
 
-	// Job 23
 	[Fact]
 	public void CameraFollowsTheRideAndTheArrowPointsToTheTargetOffScreen()
 	{
@@ -318,7 +316,6 @@ public class RideTests : GameTest
 		Assert.False(arrow.gameObject.activeSelf);
 	}
 
-	// Job 24
 	[Fact]
 	public void DraggingAPropTurnsItAndThePoseSurvivesARetry()
 	{
@@ -417,7 +414,6 @@ public class RideTests : GameTest
 		trail.sampleFrequency = 0.1f;
 	}
 
-	// Job 25
 	[Fact]
 	public void SceneryMovesFlickersAndSwitchesOff()
 	{
@@ -468,7 +464,6 @@ public class RideTests : GameTest
 		Assert.Equal(30f, trail.Last().x, 0);
 	}
 
-	// Job 29
 	[Fact]
 	public void CarEngineAndHitSoundsFollowItsStateAndAntiRollLiftsTheCompressedSide()
 	{

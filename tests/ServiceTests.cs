@@ -1,4 +1,4 @@
-// The services: shop and billing, ads, analytics, Facebook and install tracking (jobs 17, 18, 19, 20 and 30).
+// The services: shop and billing, ads, analytics, Facebook and install tracking.
 using System;
 using System.Linq;
 using Prime31;
@@ -63,7 +63,6 @@ public class ServiceTests : GameTest
 		Step();
 	}
 
-	// Job 17
 	[Fact]
 	public void ShopOpensWithProductsAndAPaidPurchaseUnlocksTheGameAndThePremiumWorld()
 	{
@@ -169,7 +168,6 @@ public class ServiceTests : GameTest
 
 	static int Interstitials { get { return ChartBoostAndroid.log.Count(l => l.StartsWith("showInterstitial")); } }
 
-	// Job 18
 	[Fact]
 	public void AdsStartPastTheFirstAdLevelAndInterstitialsComeEveryFewRetries()
 	{
@@ -218,7 +216,6 @@ public class ServiceTests : GameTest
 
 	// ---- Analytics ----
 
-	// Job 19
 	[Fact]
 	public void SessionLevelTimingAndPauseEventsReachTheAnalytics()
 	{
@@ -333,7 +330,6 @@ public class ServiceTests : GameTest
 			+ (row.facebookPicture.renderer.material.mainTexture != null ? " picture" : "");
 	}
 
-	// Job 20
 	[Fact]
 	public void FacebookLoginShowsThePanelsAndPostingAScoreMarksTheSave()
 	{
@@ -405,7 +401,6 @@ public class ServiceTests : GameTest
 		Step(0.5f);
 	}
 
-	// Job 30
 	[Fact]
 	public void InstallTrackingSendsTheAppCampaignLanguageAndExternalIp()
 	{

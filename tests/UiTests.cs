@@ -1,4 +1,4 @@
-// Texts, buttons through the input manager, quality and image effects, developer tools (jobs 21, 22, 27, 28),
+// Texts, buttons through the input manager, quality and image effects, developer tools,
 // with a button's click sound and the Blackboard's settings.
 using System;
 using System.Collections.Generic;
@@ -59,7 +59,6 @@ public class UiTests : GameTest
 		EngineHost.Step(1f / 60f);
 	}
 
-	// Job 21
 	[Fact]
 	public void LocalizedTextShowsItsTranslationShrunkIntoItsBoxAndFillsItsTags()
 	{
@@ -119,7 +118,6 @@ public class UiTests : GameTest
 		Assert.Equal(2, bravo.dimensions.y);   // the box grows to the two lines
 	}
 
-	// Job 22
 	[Fact]
 	public void TapsReachSpriteMeshToggleAnimatedAndBorderButtons()
 	{
@@ -259,7 +257,7 @@ public class UiTests : GameTest
 		Assert.Equal(3, seen.Count);
 	}
 
-	// Issue 4: a sound played by a button
+	// A sound played by a button
 	[Fact]
 	public void ButtonClicksSoundThroughTheSoundManagerUntilSoundIsOff()
 	{
@@ -286,7 +284,7 @@ public class UiTests : GameTest
 		Assert.Equal(3, AudioSource.played.Count);
 	}
 
-	// Issue 4: the settings loaded by Blackboard.Instance
+	// The settings loaded by Blackboard.Instance
 	[Fact]
 	public void SettingsGiveThreeNamedWorldsWithBoardsAndBailOutLevels()
 	{
@@ -307,7 +305,6 @@ public class UiTests : GameTest
 		Assert.Equal(2, errors.Count);
 	}
 
-	// Job 27
 	[Fact]
 	public void SmallScreensRunWithoutBloomOrGradingAndWithLessShaderDetail()
 	{
@@ -371,7 +368,6 @@ public class UiTests : GameTest
 		Assert.Equal(Screen.height, max.y, 2);
 	}
 
-	// Job 28
 	[Fact]
 	public void FpsCounterShowsTheFrameRateColouredBySpeedAndLivesOn()
 	{
