@@ -24,8 +24,8 @@ public class BailOutMode : GameMode
 		{
 			if (previousPosition != Vector3.zero)
 			{
-				float num = Vector3.Magnitude(driver.transform.position - previousPosition);
-				AddPoints(ScorePoint.PointTypes.BAILOUT_JUMP, num, Mathf.RoundToInt((float)flyDistancePointsByMeter * num));
+				float distance = Vector3.Magnitude(driver.transform.position - previousPosition);
+				AddPoints(ScorePoint.PointTypes.BAILOUT_JUMP, distance, Mathf.RoundToInt(flyDistancePointsByMeter * distance));
 			}
 			previousPosition = driver.transform.position;
 		}

@@ -89,8 +89,8 @@ public class FacebookScores : MonoBehaviour
 
 	public void RequestScores(string _appId)
 	{
-		string f_ql = _appId + "/scores";
-		Facebook.instance.graphRequest(f_ql, delegate(string error, object obj)
+		string graphPath = _appId + "/scores";
+		Facebook.instance.graphRequest(graphPath, delegate(string error, object result)
 		{
 			if (error != null)
 			{
@@ -99,31 +99,31 @@ public class FacebookScores : MonoBehaviour
 			else
 			{
 				profileList.Clear();
-				Hashtable hashtable = (Hashtable)obj;
-				foreach (DictionaryEntry item in hashtable)
+				Hashtable response = (Hashtable)result;
+				foreach (DictionaryEntry responseField in response)
 				{
-					int num = 0;
+					int score = 0;
 					string name = string.Empty;
 					string id = string.Empty;
-					ArrayList arrayList = (ArrayList)item.Value;
-					foreach (object item2 in arrayList)
+					ArrayList scoreEntries = (ArrayList)responseField.Value;
+					foreach (object scoreEntry in scoreEntries)
 					{
-						Hashtable hashtable2 = (Hashtable)item2;
-						foreach (DictionaryEntry item3 in hashtable2)
+						Hashtable scoreFields = (Hashtable)scoreEntry;
+						foreach (DictionaryEntry field in scoreFields)
 						{
-							string key = item3.Key.ToString();
+							string key = field.Key.ToString();
 							switch (key)
 							{
 							case "score":
-								num = Convert.ToInt32(item3.Value);
+								score = Convert.ToInt32(field.Value);
 								break;
 							case "application":
 								break;
 							case "user":
 								{
-									Hashtable hashtable3 = (Hashtable)item3.Value;
-									name = hashtable3["name"].ToString();
-									id = hashtable3["id"].ToString();
+									Hashtable user = (Hashtable)field.Value;
+									name = user["name"].ToString();
+									id = user["id"].ToString();
 									break;
 								}
 							}
@@ -131,8 +131,8 @@ public class FacebookScores : MonoBehaviour
 						Profile profile = new Profile();
 						profile.name = name;
 						profile.id = id;
-						profile.score = num;
-						profile.position = arrayList.IndexOf(item2);
+						profile.score = score;
+						profile.position = scoreEntries.IndexOf(scoreEntry);
 						if (profileList.Count < maxRows)
 						{
 							profileList.Add(profile);
@@ -146,15 +146,15 @@ public class FacebookScores : MonoBehaviour
 				friendsLeaderboard.Clear();
 				for (int i = 0; i < profileList.Count; i++)
 				{
-					Profile profile2 = profileList[i];
-					UnityEngine.Debug.Log("INITIALIZING FACEBOOK PROFILE: " + profile2.name);
+					Profile profile = profileList[i];
+					UnityEngine.Debug.Log("INITIALIZING FACEBOOK PROFILE: " + profile.name);
 					FacebookScoreRow facebookScoreRow = UnityEngine.Object.Instantiate(exampleRow, exampleRow.transform.position + Vector3.down * rowSeparation * i, exampleRow.transform.rotation) as FacebookScoreRow;
 					BravoTransformMethods.BravoSetActiveRecursively(facebookScoreRow.gameObject, _active: true);
 					UnityEngine.Debug.Log("ACTIVE: " + facebookScoreRow.gameObject.activeSelf);
 					facebookScoreRow.transform.parent = exampleRow.transform.parent;
 					facebookScoreRow.name += i;
-					facebookScoreRow.Initialize(profile2);
-					friendsLeaderboard.Add(profile2.id, facebookScoreRow);
+					facebookScoreRow.Initialize(profile);
+					friendsLeaderboard.Add(profile.id, facebookScoreRow);
 				}
 				exampleRow.gameObject.SetActive(false);
 				RequestPictures();

@@ -424,16 +424,16 @@ void OnDisable()
 
 	private void HandleNextButtononTouchUp (InputManager.TouchCollision _collisionInfo)
 	{
-		bool castedShadow = false;
+		bool shopShown = false;
 
-		// castedShadow is true only when the shop is shown, in which case the level load below is
+		// shopShown is true only when the shop is shown, in which case the level load below is
 		// skipped.
 		if (!shopOpened && !gameOver)
 		{
-			castedShadow = OpenShop(Application.loadedLevelName);
+			shopShown = OpenShop(Application.loadedLevelName);
 		}
 
-		if (!castedShadow)
+		if (!shopShown)
 		{
 			GameMode.GetInstance().LoadNextLevel();
 		}
@@ -465,7 +465,7 @@ void OnDisable()
 
 	private bool OpenShop(string _levelName)
 	{
-		bool castedShadow = false;
+		bool shopShown = false;
 		
 		// Levels 1 to 5 and owners of the purchased game are exempt from the shop.
 		if (!Blackboard.Instance.saveData.gamePurchased && 
@@ -481,7 +481,7 @@ void OnDisable()
 			{
 				openShopCounter = Blackboard.Instance.openShopCounter;
 				dareDevilShop.Open();
-				castedShadow = true;
+				shopShown = true;
 			}
 			else
 			{
@@ -494,7 +494,7 @@ void OnDisable()
 			shopOpened = true;
 		}
 
-		return castedShadow;
+		return shopShown;
 	}
 
 }

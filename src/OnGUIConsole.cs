@@ -10,10 +10,10 @@ public class OnGUIConsole : MonoBehaviour
 
 	private void Awake()
 	{
-		Application.RegisterLogCallback(HandleHandleLogCallbackhandler);
+		Application.RegisterLogCallback(HandleLogCallback);
 	}
 
-	void HandleHandleLogCallbackhandler (string condition, string stackTrace, LogType type)
+	void HandleLogCallback (string condition, string stackTrace, LogType type)
 	{
 		logs.Add(new MyLog(condition, stackTrace, type));
 	}

@@ -42,7 +42,7 @@ public class SelectLevel : MonoBehaviour
 	{
 		MusicManager.Instance.Play(song);
 		
-		Application.RegisterLogCallback(HandleHandleLogCallbackhandler);
+		Application.RegisterLogCallback(HandleLogCallback);
 		
 		levelButtons = new List<MeshButton>();
 		if (worldNumber == 0)
@@ -82,11 +82,11 @@ public class SelectLevel : MonoBehaviour
 		
 		float countRow = 0;
 		int countColumn = 0;
-		int pageCheck = 0;
+		int page = 0;
 		int numberOfLevelsInThisWorld = Blackboard.Instance.levelsDefinition[worldNumber - 1].numberOfLevelsInThisWorld;
 		for (int i = 0; i < numberOfLevelsInThisWorld; i++)
 		{
-			Vector3 position = new Vector3(firstElementPosition.transform.position.x + horizontalDistanceBetweenElements * countRow + distanceBetweenPages * pageCheck, firstElementPosition.transform.position.y - verticalDistanceBetweenElements * countColumn, 0);
+			Vector3 position = new Vector3(firstElementPosition.transform.position.x + horizontalDistanceBetweenElements * countRow + distanceBetweenPages * page, firstElementPosition.transform.position.y - verticalDistanceBetweenElements * countColumn, 0);
 			GameObject levelInfo = Instantiate(levelInfoObject, position, Quaternion.identity) as GameObject;
 			levelInfo.GetComponent<SelectLevelInfo>().SetConfiguration(levelNumber + i, worldNumber, this);
 			levelInfo.transform.parent = levelContainer.transform;
@@ -99,7 +99,7 @@ public class SelectLevel : MonoBehaviour
 			if (countColumn >= numberOfColumns)
 			{
 				countColumn = 0;
-				pageCheck++;
+				page++;
 			}
 			
 			if (i >= numberOfElementsPerRow * numberOfColumns)
@@ -108,7 +108,7 @@ public class SelectLevel : MonoBehaviour
 			}
 		}
 		
-		maxPageNumber = Mathf.CeilToInt(numberOfLevelsInThisWorld/((float)numberOfElementsPerRow * (float)numberOfColumns));
+		maxPageNumber = Mathf.CeilToInt(numberOfLevelsInThisWorld/((float)numberOfElementsPerRow * numberOfColumns));
 		
 		pageMarkerButtons = new List<ToggleSpriteButton>();
 		
@@ -134,7 +134,7 @@ public class SelectLevel : MonoBehaviour
 		Blackboard.Instance.SetResolutionByQuality(true);
 	}
 	
-	void HandleHandleLogCallbackhandler (string condition, string stackTrace, LogType type)
+	void HandleLogCallback (string condition, string stackTrace, LogType type)
 	{
 		consoleText += condition + "   " + stackTrace + "\n";
 	}

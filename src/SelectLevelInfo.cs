@@ -50,13 +50,13 @@ public class SelectLevelInfo : MonoBehaviour
 		
 		if (_selectLevel.clipping != null)
 		{
-			exPlane[] nicePlanes = GetComponentsInChildren<exPlane>();
+			exPlane[] planes = GetComponentsInChildren<exPlane>();
 		
-			foreach (exPlane nicePlane in nicePlanes) 
+			foreach (exPlane plane in planes) 
 			{
-				if(nicePlane != null)
+				if(plane != null)
 				{
-					_selectLevel.clipping.AddPlane(nicePlane);
+					_selectLevel.clipping.AddPlane(plane);
 				}
 			}
 		}

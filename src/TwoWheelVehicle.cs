@@ -243,10 +243,8 @@ public class TwoWheelVehicle : MonoBehaviour
 	private void LateUpdate()
 	{
 
-		Transform tmp = rearSuspension;
-		Vector3 ang = Quaternion.LookRotation(wheelModelRear.position - tmp.position).eulerAngles;
-		tmp.eulerAngles = ang;
-		tmp.localEulerAngles = new Vector3(tmp.localEulerAngles.x, tmp.localEulerAngles.y, 0);
+		rearSuspension.eulerAngles = Quaternion.LookRotation(wheelModelRear.position - rearSuspension.position).eulerAngles;
+		rearSuspension.localEulerAngles = new Vector3(rearSuspension.localEulerAngles.x, rearSuspension.localEulerAngles.y, 0);
 		frontSuspension.position = wheelModelFront.position;
 		frontSuspension.LookAt(frontSuspensionLookAt);
 		frontSuspension.localEulerAngles = new Vector3(frontSuspension.localEulerAngles.x, frontSuspension.localEulerAngles.y, 0);
@@ -387,11 +385,11 @@ public class TwoWheelVehicle : MonoBehaviour
 			torqueModifier *= 0.25f;
 
 		// Rotate meshes
-		float degreesPerSecond = Wheel_Rear.rpm / 60 * 360 * Time.deltaTime;
+		float degreesThisFrame = Wheel_Rear.rpm / 60 * 360 * Time.deltaTime;
 
-		wheelModelRear.Rotate (Vector3.right, degreesPerSecond, Space.Self);
-		degreesPerSecond = Wheel_Front.rpm / 60 * 360 * Time.deltaTime;
-		wheelModelFront.Rotate (Vector3.right, degreesPerSecond, Space.Self);
+		wheelModelRear.Rotate (Vector3.right, degreesThisFrame, Space.Self);
+		degreesThisFrame = Wheel_Front.rpm / 60 * 360 * Time.deltaTime;
+		wheelModelFront.Rotate (Vector3.right, degreesThisFrame, Space.Self);
 
 		// Taking care of suspension errors
 		RaycastHit hit;
@@ -504,13 +502,13 @@ public class TwoWheelVehicle : MonoBehaviour
 						}
 				}
 				// This below is because for heavier WheelHit collider on slide. ex:the vehicle with trailer
-				WheelHit hitForward;
-				Wheel_Rear.GetGroundHit(out hitForward);
+				WheelHit hitRear;
+				Wheel_Rear.GetGroundHit(out hitRear);
 				
 				WheelHit hitFront;
 				Wheel_Front.GetGroundHit(out hitFront);
 				
-				if ((hitForward.forwardSlip > Mathf.Abs(SKID_THRESHOLD)) || (hitFront.forwardSlip > Mathf.Abs(SKID_THRESHOLD))) 
+				if ((hitRear.forwardSlip > Mathf.Abs(SKID_THRESHOLD)) || (hitFront.forwardSlip > Mathf.Abs(SKID_THRESHOLD))) 
 					{
 						if(!driftSoundSource.isPlaying)
 							SoundManager.Instance.Play3DSound(driftAudioClip, driftSoundSource);
@@ -534,11 +532,11 @@ public class TwoWheelVehicle : MonoBehaviour
 		
 		Wheel_Front.steerAngle = degrees * steerModifier;
 		
-		Vector3 Vector3haPimba = new Vector3 (0.0f, cachedTransform.forward.y, 0.0f);
-		Vector3 hiperTotalLokoNaoSei = new Vector3 (cachedTransform.forward.x, cachedTransform.forward.y, cachedTransform.forward.z);
-		Vector3haPimba.Normalize ();
+		Vector3 verticalForward = new Vector3 (0.0f, cachedTransform.forward.y, 0.0f);
+		Vector3 forward = new Vector3 (cachedTransform.forward.x, cachedTransform.forward.y, cachedTransform.forward.z);
+		verticalForward.Normalize ();
 		
-		float verticalAngle = Vector3.Angle (hiperTotalLokoNaoSei, Vector3haPimba);
+		float verticalAngle = Vector3.Angle (forward, verticalForward);
 		if (verticalAngle > minVerticalRotationAngle) 
 			{
 				Vector3 dirLook = new Vector3 (turnTo.x, 0.0f, turnTo.z);
@@ -626,8 +624,7 @@ public class TwoWheelVehicle : MonoBehaviour
 	
 	private float VelocityPitch() 
 	{
-		float condition = Mathf.Abs(cachedTransform.InverseTransformDirection (cachedRigidbody.velocity).z - minSpeed) * (maxPitch - minPitch)/(maxPitchAtVelocity - minPitch) + minPitch - currentGear * 0.5f ;
-		return (condition);
+		return Mathf.Abs(cachedTransform.InverseTransformDirection (cachedRigidbody.velocity).z - minSpeed) * (maxPitch - minPitch)/(maxPitchAtVelocity - minPitch) + minPitch - currentGear * 0.5f ;
 	} 
 	
 	// Prepare audio sources bypassing to default audio settings
