@@ -56,10 +56,10 @@ public class Floater : MonoBehaviour {
 			}
 			
 			// Drag to limit speed
-			float velocitySqrt = myRigidbody.velocity.sqrMagnitude;
+			float velocitySqr = myRigidbody.velocity.sqrMagnitude;
 			// The drag is the squared total speed times each horizontal velocity component,
 			// reversed, so it grows with the cube of speed and never acts on y.
-			Vector3 dragVector = new Vector3(velocitySqrt * myRigidbody.velocity.x * dragMulitplier, 0, velocitySqrt * myRigidbody.velocity.z * dragMulitplier) * -1;
+			Vector3 dragVector = new Vector3(velocitySqr * myRigidbody.velocity.x * dragMulitplier, 0, velocitySqr * myRigidbody.velocity.z * dragMulitplier) * -1;
             myRigidbody.AddForce(dragVector);
 		}
 

@@ -100,7 +100,7 @@ public class FollowPathObject : MonoBehaviour
 
         if (helicopterMovement)
         {
-            float maxAtan2 = 15f;
+            float maxTilt = 15f;
             // previousPosition is zero until the first frame stores a position, so no tilt is
             // applied before a real movement delta exists.
             if (previousPosition != Vector3.zero)
@@ -112,11 +112,11 @@ public class FollowPathObject : MonoBehaviour
                     // The tilt turns at 5 degrees per second toward the starting angles plus or
                     // minus 15 degrees about x, chosen by the sign of x movement; with no x
                     // movement the current tilt is kept.
-                    myTransform.rotation = Quaternion.RotateTowards(myTransform.rotation, Quaternion.Euler(originalEulerRotation + Vector3.left*maxAtan2), 5*Time.deltaTime);
+                    myTransform.rotation = Quaternion.RotateTowards(myTransform.rotation, Quaternion.Euler(originalEulerRotation + Vector3.left*maxTilt), 5*Time.deltaTime);
                 }
                 else if (deltaPosition.x > 0)
                 {
-                    myTransform.rotation = Quaternion.RotateTowards(myTransform.rotation, Quaternion.Euler(originalEulerRotation + Vector3.right*maxAtan2), 5*Time.deltaTime);
+                    myTransform.rotation = Quaternion.RotateTowards(myTransform.rotation, Quaternion.Euler(originalEulerRotation + Vector3.right*maxTilt), 5*Time.deltaTime);
                 }
             }
 

@@ -169,8 +169,8 @@ public class GrowingFlame : MonoBehaviour {
 
 			// Each frame moves currentDistance by distance*deltaTime/growTime; with distance 4 and
 			// growTime 2 the flame changes 2 units per second and grows fully in 2 seconds.
-			float timeTransition = Time.deltaTime*distance/growTime;
-        currentDistance += sign * timeTransition;
+			float distanceStep = Time.deltaTime*distance/growTime;
+        currentDistance += sign * distanceStep;
 
         if (sign > 0)
         {

@@ -85,11 +85,11 @@ public class HUDIndicator : MonoBehaviour {
 			}
 			
 			// Places the arrow 300 units in front of the HUD camera.
-			Vector3 ndcPos    = HUDCamera.ScreenToWorldPoint(new Vector3(intersections[finalintersection].x, intersections[finalintersection].y, 300));
+			Vector3 arrowPosition    = HUDCamera.ScreenToWorldPoint(new Vector3(intersections[finalintersection].x, intersections[finalintersection].y, 300));
 			
-			arrow.position = ndcPos;
+			arrow.position = arrowPosition;
 			// Aims the arrow away from the HUD camera's centre, so it points outward at the edge.
-			Vector3 lookUpPoint = ndcPos + (ndcPos - new Vector3(HUDCamera.transform.position.x,HUDCamera.transform.position.y,arrow.position.z));
+			Vector3 lookUpPoint = arrowPosition + (arrowPosition - new Vector3(HUDCamera.transform.position.x,HUDCamera.transform.position.y,arrow.position.z));
 			
 			arrow.LookAt(lookUpPoint, -Vector3.forward);
 
@@ -117,7 +117,7 @@ public class HUDIndicator : MonoBehaviour {
 	Vector2 CheckIntersection( Vector2 _pointA0, Vector2 _pointA1)
 	{
 
-		Vector2 intersect = BravoMaths.LineIntersection( _pointA0, _pointA1, new Vector2(origin.x, origin.y),  new Vector2(inScreenCoordinates.x, inScreenCoordinates.y));
+		Vector2 intersect = BravoMaths.LineIntersection( _pointA0, _pointA1, origin,  new Vector2(inScreenCoordinates.x, inScreenCoordinates.y));
 
 		// Hits off the screen rectangle return zero. There is a 0.1 pixel allowance on the right
 		// and top edges.

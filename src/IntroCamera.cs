@@ -127,19 +127,19 @@ public class IntroCamera : MonoBehaviour {
 
     private void FindTargetsInOrder(Transform _currentTarget) {
 
-        float candidateDistance = float.MaxValue;
+        float bestDistance = float.MaxValue;
 
         GameObject bestCandidate = null;
 
         GameObject[] candidates = GameObject.FindGameObjectsWithTag("CameraTarget");
 
-        foreach (GameObject candidateTransform in candidates) {
+        foreach (GameObject candidate in candidates) {
 
             Transform found = null;
 
             foreach (Transform alreadyAdded in cameraTargets) {
 
-                if (alreadyAdded == candidateTransform.transform) {
+                if (alreadyAdded == candidate.transform) {
 
                     found = alreadyAdded;
                     break;
@@ -150,13 +150,13 @@ public class IntroCamera : MonoBehaviour {
             if (found == null) {
 
 
-                float candidateSqrMagnitude = (candidateTransform.transform.position - _currentTarget.position).magnitude;
+                float distance = (candidate.transform.position - _currentTarget.position).magnitude;
 
-                if (candidateSqrMagnitude < candidateDistance) {
+                if (distance < bestDistance) {
 
-                    candidateDistance = candidateSqrMagnitude;
+                    bestDistance = distance;
 
-                    bestCandidate = candidateTransform;
+                    bestCandidate = candidate;
 
                 }
             }
@@ -220,7 +220,7 @@ public class IntroCamera : MonoBehaviour {
 
         gameCamera.followPlayer = false;
 
-        Vector3[] cameraTargetsTransforms = new Vector3[3];
+        Vector3[] cameraPositions = new Vector3[3];
 
         Transform lookTarget = null;
 
@@ -234,12 +234,12 @@ public class IntroCamera : MonoBehaviour {
             }
         }
 
-        cameraTargetsTransforms[0] = lookTarget.position + Vector3.right * -1 * 1.5f + Vector3.back * 1f + Vector3.up * .5f;
-        cameraTargetsTransforms[1] = lookTarget.position + Vector3.right * -1 * 1.5f + Vector3.back * 2f + Vector3.up * 1.5f;
-        cameraTargetsTransforms[2] = lookTarget.position + Vector3.right * -1 * .3f + Vector3.back * 2f + Vector3.down * .3f;
+        cameraPositions[0] = lookTarget.position + Vector3.right * -1 * 1.5f + Vector3.back * 1f + Vector3.up * .5f;
+        cameraPositions[1] = lookTarget.position + Vector3.right * -1 * 1.5f + Vector3.back * 2f + Vector3.up * 1.5f;
+        cameraPositions[2] = lookTarget.position + Vector3.right * -1 * .3f + Vector3.back * 2f + Vector3.down * .3f;
 
-        iTween.MoveTo(gameObject, iTween.Hash("position", cameraTargetsTransforms[0], "time", 1.5f, "looktarget", lookTarget));
-        iTween.MoveTo(gameObject, iTween.Hash("path", cameraTargetsTransforms, "time", 5f, "delay", 1.5f, "easetype", iTween.EaseType.easeInOutSine, "looptype", iTween.LoopType.pingPong, "movetopath", false, "looktarget", lookTarget));
+        iTween.MoveTo(gameObject, iTween.Hash("position", cameraPositions[0], "time", 1.5f, "looktarget", lookTarget));
+        iTween.MoveTo(gameObject, iTween.Hash("path", cameraPositions, "time", 5f, "delay", 1.5f, "easetype", iTween.EaseType.easeInOutSine, "looptype", iTween.LoopType.pingPong, "movetopath", false, "looktarget", lookTarget));
     }
 
     private Vector3[] GetPath() {

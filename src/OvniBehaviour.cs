@@ -77,11 +77,11 @@ public class OvniBehaviour : MonoBehaviour
 			
 			// A second AudioSource lets the flying loop play alongside the ray sound on the first,
 			// with the same minimum distance.
-			AudioSource loopClip = gameObject.AddComponent<AudioSource>();
-			loopClip.minDistance = myAudioSource.minDistance;
-			loopClip.loop = true;
+			AudioSource loopSource = gameObject.AddComponent<AudioSource>();
+			loopSource.minDistance = myAudioSource.minDistance;
+			loopSource.loop = true;
 			
-			SoundManager.Instance.Play3DSound(loopFlying,loopClip);
+			SoundManager.Instance.Play3DSound(loopFlying,loopSource);
 
 
             StartCoroutine(WaitForStart());

@@ -145,7 +145,7 @@ public class SaveData
 
 	public int GetCurrentStarsInWorld (int _worldNumber)
 	{
-		int starsInLevel = Blackboard.Instance.levelsDefinition [_worldNumber - 1].numberOfLevelsInThisWorld;
+		int levelsInWorld = Blackboard.Instance.levelsDefinition [_worldNumber - 1].numberOfLevelsInThisWorld;
 		int firstLevelInWorld = 1;
 		int totalStars = 0;
 		if (_worldNumber != 1) {
@@ -153,7 +153,7 @@ public class SaveData
 				firstLevelInWorld += Blackboard.Instance.levelsDefinition [i].numberOfLevelsInThisWorld;
 			}
 		}
-		for (int i = 0; i < starsInLevel; i++) {
+		for (int i = 0; i < levelsInWorld; i++) {
 			int currentLevel = firstLevelInWorld + i;	
 			string levelString = "Level" + currentLevel;
 			int stars = 0;

@@ -16,8 +16,8 @@ public class Speedometer : MonoBehaviour
     {
         float range = maxZ - minZ;
         float valueRange = range * this.percentage;
-        float temp = minZ + valueRange;
-        Vector3 value = new Vector3(this.needleAxis.transform.rotation.eulerAngles.x, this.needleAxis.transform.rotation.eulerAngles.y, temp);
+        float needleZ = minZ + valueRange;
+        Vector3 value = new Vector3(this.needleAxis.transform.rotation.eulerAngles.x, this.needleAxis.transform.rotation.eulerAngles.y, needleZ);
         this.needleAxis.transform.rotation = Quaternion.Euler(value);
     }
 }

@@ -18,7 +18,7 @@ public class VisualPoint : MonoBehaviour {
     [HideInInspector]
     public bool showing;
 
-    private float recycleTimeCounter = 0.5f;
+    private float recycleTime = 0.5f;
 
     private float currentRecycleTimeCounter;
 
@@ -152,13 +152,13 @@ public class VisualPoint : MonoBehaviour {
 
     void Update() {
 
-        if (currentRecycleTimeCounter >= recycleTimeCounter && growing) {
+        if (currentRecycleTimeCounter >= recycleTime && growing) {
 
             growing = false;
             iTween.ScaleTo(gameObject, iTween.Hash("name", "shrink", "scale", Vector3.one, "time", 0.2f));
             currentRecycleTimeCounter = 0;
         }
-        else if (currentRecycleTimeCounter < recycleTimeCounter && growing) {
+        else if (currentRecycleTimeCounter < recycleTime && growing) {
 
             currentRecycleTimeCounter += Time.deltaTime;
         }

@@ -14,7 +14,7 @@ public class WaterPhysics : MonoBehaviour {
 	public AudioClip waterSplashSound;
 	
 	private Transform myTransform;
-	private float timeSinceLastParticleSpawn;
+	private float lastParticleSpawnTime;
 
 	void Awake () 
 	{
@@ -29,10 +29,10 @@ public class WaterPhysics : MonoBehaviour {
 		}
 		Vector3 contactPoint = collider.ClosestPointOnBounds(other.transform.position);
 		// Spawns at most one splash every 0.2 s, however many colliders enter at once.
-		if(Time.timeSinceLevelLoad > timeSinceLastParticleSpawn + 0.2f)
+		if(Time.timeSinceLevelLoad > lastParticleSpawnTime + 0.2f)
 		{		
 			Instantiate(waterSplashObject, contactPoint, waterSplashObject.transform.rotation);
-			timeSinceLastParticleSpawn = Time.timeSinceLevelLoad;
+			lastParticleSpawnTime = Time.timeSinceLevelLoad;
 		}
 		SoundManager.Instance.Play3DSound(waterSplashSound, 150f, 250f, contactPoint);
 		
