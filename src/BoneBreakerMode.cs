@@ -49,8 +49,7 @@ public class BoneBreakerMode : GameMode
 
 	public void AddRagdollPoints(float _points, RAGDOLL_PARTS _part)
 	{
-		int num = levelScore[_part];
-		levelScore[_part] = (int)((float)num + _points * partsPointMultiplier[_part]);
+		levelScore[_part] = (int)(levelScore[_part] + _points * partsPointMultiplier[_part]);
 	}
 
 	public override void SetState(GameState _newState)

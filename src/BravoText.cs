@@ -103,8 +103,7 @@ public abstract class BravoText : MonoBehaviour
 	public void ToggleFixedText(bool _isFixed){
 		fixedText = _isFixed;
 		if(dimensions.x == 0f || dimensions.y == 0f ){
-			Vector2 size = GetSize();
-			dimensions = size;	
+			dimensions = GetSize();	
 		}
 	}
 

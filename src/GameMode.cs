@@ -524,9 +524,9 @@ public class GameMode : MonoBehaviour
 				if (GameCenterBinding.isGameCenterAvailable() && GameCenterBinding.isPlayerAuthenticated())
 				{
 					string leaderboard = Blackboard.Instance.GetWorldLeaderboardId(worldOfCurrentLevel);
-					GameCenterBinding.reportScore((long)Blackboard.Instance.saveData.worldPoints[worldOfCurrentLevel], leaderboard);
+					GameCenterBinding.reportScore(Blackboard.Instance.saveData.worldPoints[worldOfCurrentLevel], leaderboard);
 
-					GameCenterBinding.reportScore((long)Blackboard.Instance.saveData.globalScore, Blackboard.Instance.GetWorldLeaderboardId("TOTAL"));
+					GameCenterBinding.reportScore(Blackboard.Instance.saveData.globalScore, Blackboard.Instance.GetWorldLeaderboardId("TOTAL"));
 				}
 			}
 
@@ -538,7 +538,7 @@ public class GameMode : MonoBehaviour
 			MusicManager.Instance.SetVolume(0.0f, 1.0f);
 
 
-			StartCoroutine(hud.OpenGameOverScreen(points, levelInfo, (LevelData)null, Application.loadedLevelName, scoresNewRecord, unlockNextLevel, _delay));
+			StartCoroutine(hud.OpenGameOverScreen(points, levelInfo, null, Application.loadedLevelName, scoresNewRecord, unlockNextLevel, _delay));
 		}
 		else
 		{
@@ -648,7 +648,7 @@ public class GameMode : MonoBehaviour
 			gameCamera.lookAtTarget = true;
 			gameCamera.Shake(bikeRigidBody.velocity.magnitude / 100);
 
-			gameCamera.ChangeTarget(driver.instantiatedRagdoll.transform.GetChild(0).GetComponent<Rigidbody>() as Rigidbody);
+			gameCamera.ChangeTarget(driver.instantiatedRagdoll.transform.GetChild(0).GetComponent<Rigidbody>());
 
 			MusicManager.Instance.SetVolume(0.0f, 1.0f);
 			SoundManager.Instance.SetPitch(1.0f, 0.6f, 1.0f, 0.0f, true);
@@ -686,7 +686,7 @@ public class GameMode : MonoBehaviour
 			driver.Jump(bike.transform.up);
 
 			GameCamera gameCamera = Camera.mainCamera.GetComponent<GameCamera>();
-			gameCamera.ChangeTarget(driver.transform.parent.GetComponent<Rigidbody>() as Rigidbody);
+			gameCamera.ChangeTarget(driver.transform.parent.GetComponent<Rigidbody>());
 		}
 	}
 
@@ -760,9 +760,7 @@ public class GameMode : MonoBehaviour
 
 	public int CanSkipLevel()
 	{
-		int retriesTotal = retriesCounter;
-
-		return retriesTotal;
+		return retriesCounter;
 	}
 
 	private void ChangeTimeScale(float _newValue)

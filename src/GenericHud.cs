@@ -149,10 +149,7 @@ public class GenericHud : MonoBehaviour
     {
         if (this.dareDevilBike != null)
         {
-            float temp = this.dareDevilBike.GetCurrentSpeed().magnitude;
-            float temp1 = this.dareDevilBike.GetMaxSpeed();
-            float percentage = temp / temp1;
-            this.speedOmeter.percentage = percentage;
+            this.speedOmeter.percentage = this.dareDevilBike.GetCurrentSpeed().magnitude / this.dareDevilBike.GetMaxSpeed();
         }
 
         // INPUT CONTROLLERS:

@@ -16,8 +16,7 @@ public class JetpackItem : MonoBehaviour {
 
 	// Use this for initialization
 	void Start () {
-			Vector3 invertedZPosition = new Vector3(transform.position.x,transform.position.y,0);
-			transform.position = invertedZPosition;
+			transform.position = new Vector3(transform.position.x,transform.position.y,0);
 		
 	}
 

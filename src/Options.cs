@@ -101,7 +101,7 @@ public class Options : MonoBehaviour
 		if (!expanded)
 		{
 			backgroundMoveTo = (extendToPosition.localPosition - backgroundOriginalPosition) * 0.5f + backgroundOriginalPosition - new Vector3(0,backGroundOriginalSize.y *0.25f, 0);
-			backgroundSizeChangeTo = (Vector2)((extendToPosition.localPosition - backgroundOriginalPosition) + new Vector3((backGroundOriginalSize.x *0.5f), (backGroundOriginalSize.y *0.5f), 0 ));
+			backgroundSizeChangeTo = (extendToPosition.localPosition - backgroundOriginalPosition) + new Vector3((backGroundOriginalSize.x *0.5f), (backGroundOriginalSize.y *0.5f), 0 );
 			buttonsMoveTo = new Vector3(extendToPosition.localPosition.x, extendToPosition.localPosition.y, extendToPosition.localPosition.z);
 			expanded = true;
 			ToggleButtons(true);

@@ -484,7 +484,7 @@ public class Vehicle : MonoBehaviour
             }
             else if (engineSoundSource.clip == engineThrotle)
             {
-                float lenghtPerGear = (carSpecs.torqueCurve[carSpecs.torqueCurve.keys.Length - 1]).time / (float)maxGear;
+                float lenghtPerGear = (carSpecs.torqueCurve[carSpecs.torqueCurve.keys.Length - 1]).time / maxGear;
                 int checkGear = (int)(cachedTransform.InverseTransformDirection(cachedRigidbody.velocity).z / lenghtPerGear);
                 checkGear = (checkGear < maxGear) ? checkGear : maxGear - 1;
                 bool changeGear = false;
@@ -651,8 +651,7 @@ public class Vehicle : MonoBehaviour
 
     private float VelocityPitch()
     {
-        float _pitch = ((Mathf.Abs(cachedTransform.InverseTransformDirection(cachedRigidbody.velocity).z - minSpeed) * (maxPitch - minPitch))) / (maxPitchAtVelocity - minPitch) + minPitch - currentGear * 0.5f;
-        return _pitch;
+        return ((Mathf.Abs(cachedTransform.InverseTransformDirection(cachedRigidbody.velocity).z - minSpeed) * (maxPitch - minPitch))) / (maxPitchAtVelocity - minPitch) + minPitch - currentGear * 0.5f;
     }
 
     public void PrepareAudioSource(ref AudioSource _source, bool _loop)
